@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class DownloadRemoteParams : MonoBehaviour
+{
+    /// <summary>
+    /// Editor context action that forces the tuning download and the tank and technology lists to
+    /// load.
+    /// </summary>
+    [ContextMenu("Download")]
+    public void Download()
+    {
+        BotDifficulty.Init();
+
+        var tank = TankParamsList.GetTank(0);
+
+        string name = TechnologiesList.Instance.Technologies[0].Name;
+
+        Debug.Log("downloaded");
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class FPSDebug : MonoBehaviour
+{
+
+    void Start()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,246 @@
+using DG.Tweening;
+using DG.Tweening.Core;
+using UnityEngine.UI;
+using UnityEngine;
+
+/// <summary>
+/// Info card for gold, silver and the two chest kinds; one instance is found or created on demand
+/// and reused.
+/// </summary>
+public class InfoWindow : MonoBehaviour
+{
+    private static InfoWindow _instantiate = null;
+
+    public Transform Window;
+
+    public Image GoldIcon;
+    public Image SilverIcon;
+    public Image FreeChestIcon;
+    public Image BattleChestIcon;
+
+    public Text Name;
+    public Text Description;
+
+    public GameObject Money;
+    public GameObject FreeChest;
+    public GameObject BattleChest;
+
+    public GameObject SilverMoney;
+    public GameObject GoldMoney;
+
+    public Text MedalHave;
+
+    public bool isActive { get; private set; }
+
+    private Sequence _showSequence;
+    private CanvasGroup _canvasGroup;
+
+    private void Awake()
+    {
+        // Awake runs when the object wakes up; Hide here starts the window fading out before any
+        // Show.
+        _instantiate = this;
+
+        Hide();
+    }
+
+
+    #region GOLD
+    /// <summary>
+    /// Each static entry point creates the window on first use, then fills in and shows the card.
+    /// </summary>
+    public static void ShowGoldStatic()
+    {
+        if (_instantiate == null)
+        {
+            GenerateWindow();
+        }
+
+        _instantiate.ShowGold();
+    }
+
+    public void ShowGold()
+    {
+        DisableAll();
+
+        GoldIcon.gameObject.SetActive(true);
+        Name.text = Localizator.s("GoldMoney");
+        Description.text = Localizator.s("PremiumMoney");
+        Description.gameObject.SetActive(true);
+
+        Money.SetActive(true);
+        GoldMoney.SetActive(true);
+
+        Show();
+    }
+    #endregion
+
+    #region SILVER
+    public static void ShowSilverStatic()
+    {
+        if (_instantiate == null)
+        {
+            GenerateWindow();
+        }
+
+        _instantiate.ShowSilver();
+    }
+
+    public void ShowSilver()
+    {
+        DisableAll();
+
+        SilverIcon.gameObject.SetActive(true);
+        Name.text = Localizator.s("SilverMoney");
+        Description.text = Localizator.s("IngameMoney");
+        Description.gameObject.SetActive(true);
+        
+        Money.SetActive(true);
+        SilverMoney.SetActive(true);
+
+        Show();
+    }
+    #endregion
+
+    #region FREE_CHEST
+    public static void ShowFreeChestStatic()
+    {
+        if (_instantiate == null)
+        {
+            GenerateWindow();
+        }
+
+        _instantiate.ShowFreeChest();
+    }
+
+    public void ShowFreeChest()
+    {
+        DisableAll();
+
+        FreeChestIcon.gameObject.SetActive(true);
+        Name.text = Localizator.s("FreeCase");
+
+        FreeChest.SetActive(true);
+
+        Show();
+    }
+    #endregion
+
+    #region BATTLE_CHEST
+
+    public static void ShowBattleChestStatic()
+    {
+        if (_instantiate == null)
+        {
+            GenerateWindow();
+        }
+
+        _instantiate.ShowBattleChest();
+    }
+
+    public void ShowBattleChest()
+    {
+        DisableAll();
+
+        BattleChestIcon.gameObject.SetActive(true);
+        Name.text = Localizator.s("BattleCase");
+
+        BattleChest.SetActive(true);
+        // Shows the deathmatch token count against a fixed target of 10, for example "5/10".
+        MedalHave.text = Localizator.s("youhave") + " " + PlayerInfo.Get(PlayerInfo.Param.DeathmatchToken) + "/" + 10;
+
+        Show();
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Every Show variant calls this first so only the parts of the chosen card stay visible.
+    /// </summary>
+    private void DisableAll()
+    {
+        GoldIcon.gameObject.SetActive(false);
+        SilverIcon.gameObject.SetActive(false);
+        FreeChestIcon.gameObject.SetActive(false);
+        BattleChestIcon.gameObject.SetActive(false);
+        Description.gameObject.SetActive(false);
+
+        Money.SetActive(false);
+        BattleChest.SetActive(false);
+        FreeChest.SetActive(false);
+        GoldMoney.SetActive(false);
+        SilverMoney.SetActive(false);
+    }
+
+    /// <summary>
+    /// Reuses a window already in the scene before loading the prefab, then adds a CanvasGroup if
+    /// missing and starts fully transparent and scaled to zero so Show can animate in.
+    /// </summary>
+    private static void GenerateWindow()
+    {
+        _instantiate = FindObjectOfType<InfoWindow>();
+
+        if (_instantiate == null)
+        {
+            GameObject prefab = Instantiate(Resources.Load("Prefab/InfoWindow") as GameObject);
+            _instantiate = prefab.GetComponentInChildren<InfoWindow>(true);
+        }
+
+        if (_instantiate._canvasGroup == null)
+        {
+            _instantiate._canvasGroup = _instantiate.gameObject.AddComponent<CanvasGroup>();
+        }
+
+        _instantiate._canvasGroup.alpha = 0;
+        _instantiate.Window.localScale = Vector3.zero;
+    }
+
+    public void Show()
+    {
+        gameObject.SetActive(true);
+
+        // Killing the running sequence keeps a pending Hide from deactivating the object after
+        // this Show.
+        if (_showSequence != null)
+        {
+            _showSequence.Kill();
+        }
+
+        _showSequence = DOTween.Sequence();
+
+        _showSequence.Append(_canvasGroup.DOFade(1, 0.3f));
+        _showSequence.Join(Window.DOScale(1, .3f));
+
+        // Independent update keeps the animation running while time scale is zero.
+        _showSequence.SetUpdate(true);
+        _showSequence.Play();
+
+        isActive = true;
+    }
+
+    public void Hide()
+    {
+        if (_showSequence != null)
+        {
+            _showSequence.Kill();
+        }
+
+        _showSequence = DOTween.Sequence();
+        _showSequence.Append(_canvasGroup.DOFade(0, 0.3f));
+        _showSequence.Join(Window.DOScale(0, 0.3f));
+        // Deactivation waits for the fade so the closing animation stays visible.
+        _showSequence.OnComplete(() =>
+        {
+            gameObject.SetActive(false);
+        });
+        _showSequence.SetUpdate(true);
+        _showSequence.Play();
+
+        isActive = false;
+    }
+
+    private void OnDestroy()
+    {
+        _instantiate = null;
+    }
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+
+/// <summary>
+/// Sets fillAmount on the Image on the same object through a coroutine.
+/// </summary>
+public class ProgressBar : MonoBehaviour
+{
+    private Image barImg;
+    private Coroutine currentCoroutine;
+
+    public float fillAmount
+    {
+        get
+        {
+            return barImg.fillAmount;
+        }
+        set
+        {
+            // A new value stops the running coroutine so two never write the bar at once.
+            if (currentCoroutine != null)
+            {
+                StopCoroutine(currentCoroutine);
+            }
+            currentCoroutine = StartCoroutine(SetProgressBar(value));
+        }
+    }
+
+
+    void Awake()
+    {
+        barImg = GetComponent<Image>();
+    }
+
+    /// <summary>
+    /// Writes the target value each frame for half a second; prevFill is read but not used.
+    /// </summary>
+    IEnumerator SetProgressBar(float amount)
+    {
+        float prevFill = barImg.fillAmount;
+
+        float timeTotal = 0.5f;
+        float time = timeTotal;
+        while (time > 0)
+        {
+            yield return null;
+            time -= Time.deltaTime;
+            barImg.fillAmount = amount;
+        }
+    }
+}
