@@ -1,0 +1,79 @@
+// Stand-in for Unity's engine core: Component, Behaviour and MonoBehaviour (coroutines, Invoke).
+using System;
+using System.Collections;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal bool awoken, started, enabledCalled;
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject?.transform;
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public bool CompareTag(string t) => gameObject.CompareTag(t);
+
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
+        public void BroadcastMessage(string methodName, object value = null) => gameObject.BroadcastMessage(methodName, value);
+    }
+
+    public class Behaviour : Component
+    {
+        bool _enabled = true;
+        internal bool enabledSilently { set => _enabled = value; }
+        public bool enabled
+        {
+            get => _enabled;
+            set { if (_enabled == value) return; _enabled = value; EngineLoop.EnabledChanged(this); }
+        }
+        public bool isActiveAndEnabled => _enabled && gameObject != null && gameObject.activeInHierarchy && awoken;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public bool useGUILayout { get; set; } = true;
+        public static void print(object message) => Debug.Log(message);
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) return null;
+            if (gameObject == null || !gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            return Coroutines.Start(this, routine, null);
+        }
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var m = EngineLoop.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            var routine = (IEnumerator)m.Invoke(this, value == null ? null : new[] { value });
+            var co = StartCoroutine(routine);
+            if (co != null) co.methodName = methodName;
+            return co;
+        }
+        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
+        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.Root == routine);
+        public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
+        public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
+
+        public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
+        public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
+        public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
+        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
+    }
+}
