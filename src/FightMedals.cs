@@ -148,7 +148,8 @@ public class FightMedals : MonoBehaviour
 		Rampage,
 		Revenge,
 		SniperKill,
-		RamKill
+		RamKill,
+		None = -1
 	}
 	[Serializable] public	class MedalTypeIcon
 	{

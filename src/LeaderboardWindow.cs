@@ -433,7 +433,7 @@ public class LeaderboardWindow : AbstractScreen
         var leagueTransfers = LeagueList.GetRewards(StaticData.PlayerParams.League, 2 - index); // получение списка наград лиги 
         for (int i = 0; i < leagueTransfers.Length; i++) // проход по наградам 
         {
-            if (leagueTransfers[i].Type == PlayerInfo.Param.Exp) // если награда - опыт 
+            if (leagueTransfers[i].Type == PlayerInfo.Param.Experience) // если награда - опыт 
             {
                 // Only experience and premium currency are summed; other reward types are not
                 // shown.

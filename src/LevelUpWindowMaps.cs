@@ -32,7 +32,7 @@ public class LevelUpWindowMaps : MonoBehaviour
 
         for (int i = 0; i < MissionData.Missions.Count; i++)
         {
-            if(MissionData.Missions[i].Requirements.Type == PlayerInfo.Param.Level && MissionData.Missions[i].Requirements.Value == StaticData.PlayerParams.Level)
+            if(MissionData.Missions[i].Requirements.Type == Requirement.Conditions.LEVEL && MissionData.Missions[i].Requirements.Value == StaticData.PlayerParams.Level)
             {
                 avaibleMaps.Add(MissionData.Missions[i].ID);
             }

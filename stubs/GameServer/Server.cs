@@ -76,6 +76,7 @@ namespace GameServer
                 int p = port != 0 ? port : FreePort();
                 var l = new HttpListener();
                 l.Prefixes.Add("http://127.0.0.1:" + p + "/");
+                l.Prefixes.Add("http://localhost:" + p + "/");
                 try
                 {
                     l.Start();

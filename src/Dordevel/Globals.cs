@@ -1,0 +1,6 @@
+namespace Dordevel
+{
+    public static class Globals
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dordevel.Ads
+{
+    public interface IDeviceReporter
+    {
+        void RecordFramerate(float delay, float recordTime);
+    }
+}

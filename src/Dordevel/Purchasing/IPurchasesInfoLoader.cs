@@ -1,0 +1,10 @@
+using System;
+
+namespace Dordevel.Purchasing
+{
+    public interface IPurchasesInfoLoader
+    {
+        void Load(Action onLoaded);
+        PurchasesInfo GetPurchasesInfo();
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Dordevel
+{
+    [Serializable]
+    public class SoundName
+    {
+        public string Name;
+    }
+}

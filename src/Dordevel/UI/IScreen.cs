@@ -1,0 +1,6 @@
+namespace Dordevel.UI
+{
+    public interface IScreen
+    {
+    }
+}

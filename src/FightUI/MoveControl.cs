@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace FightUI
+{
+    public class MoveControl : MonoBehaviour
+    {
+        public Vector2 Direction;
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public static class FuelController
+{
+    public static void AddFuel(int fuel) { }
+}

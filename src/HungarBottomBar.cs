@@ -1,0 +1,6 @@
+using System;
+using UnityEngine;
+
+public class HungarBottomBar : Dordevel.UI.AbstractPanel
+{
+}

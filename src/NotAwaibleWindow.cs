@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class NotAwaibleWindow : MonoBehaviour
+{
+    public static void Show() { }
+}

@@ -1,0 +1,7 @@
+public class Requirement
+{
+    public static class Conditions
+    {
+        public const ELevelingType LEVEL = ELevelingType.ByLevel;
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public static class SoundList
+{
+    public static void Init() { }
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class TankShopWindow : MonoBehaviour
+{
+    public void ShowCurrentTank() { }
+}

@@ -1,0 +1,4 @@
+public class TankStat
+{
+    public enum StatType { Health, Damage, ShootSpeed, Speed, Mobility }
+}

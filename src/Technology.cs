@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class Technology
+{
+    public enum Type { Armor, Engine, Gun, Tower, Track }
+    [Serializable]
+    public class Level
+    {
+        public int Price;
+        public int DeliverySeconds;
+        public RequirementType Requirement;
+    }
+    [Serializable]
+    public class ClassLevels
+    {
+        public Level[] Levels;
+    }
+    public int ID;
+    public string Name;
+    public string Description;
+    public Sprite BigIcon;
+    public Sprite SmallIcon;
+    public Type TechnoType;
+    public ClassLevels[] TankClass;
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class TextCompressionField : MonoBehaviour
+{
+    public string text;
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class TutorialGetTank : MonoBehaviour
+{
+    public void Init() { }
+}

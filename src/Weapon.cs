@@ -1,0 +1,5 @@
+public class Weapon
+{
+    public enum WeaponType { None, Maingun, Machinegun, Special, Ram }
+    public enum WeaponPlace { Maingun, Machinegun, SpecialGun }
+}

@@ -1,0 +1,14 @@
+// Stand-ins for the maker's native device plugins: the root check answers "not rooted", the
+// certificate fingerprint is empty, as on a device with no such plugin.
+public static class CertificateSHA1Fingerprint
+{
+    public static string getCertificateSHA1Fingerprint() => "";
+}
+
+namespace Dordevel
+{
+    public static class RootChecker
+    {
+        public static bool IsRootedDevice() => false;
+    }
+}
