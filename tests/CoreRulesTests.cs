@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-[Collection("engine")]
 public class CoreRulesTests : GameTest
 {
     [Fact]

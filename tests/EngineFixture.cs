@@ -1,15 +1,19 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Gives each test a fresh engine, a fresh PlayerPrefs file and the host's scene table.</summary>
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Gives each test a fresh engine, fresh game statics, a fresh PlayerPrefs file and the host's scene table.</summary>
 public abstract class GameTest : IDisposable
 {
     protected GameTest()
     {
         EngineLoop.Reset();
-        Application.LogToConsole = false;
+        ResetGameStatics();
+        Application.LogToConsole = Environment.GetEnvironmentVariable("TEST_LOG") == "1";
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "tank-tests-" + Guid.NewGuid().ToString("N") + ".json");
         Program.Install();
     }
@@ -19,7 +23,16 @@ public abstract class GameTest : IDisposable
         EngineLoop.Reset();
         if (File.Exists(PlayerPrefs.FilePath)) File.Delete(PlayerPrefs.FilePath);
     }
-}
 
-[CollectionDefinition("engine", DisableParallelization = true)]
-public class EngineCollection { }
+    /// <summary>Puts every static field of the game back to its initial value, as a fresh start of the app would.</summary>
+    static void ResetGameStatics()
+    {
+        foreach (var type in typeof(Constants).Assembly.GetTypes())
+        {
+            if (type.IsGenericTypeDefinition) continue;
+            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            type.TypeInitializer?.Invoke(null, null);
+        }
+    }
+}
