@@ -16,8 +16,8 @@ namespace GameServer
 {
     public sealed class Server : IDisposable
     {
-        // No newer than the game's Application.version ("1.0"), compared with DataBaseManager.VersionToInt.
-        public const string Version = "1.0";
+        // The game's Application.version (GAME_VERSION, else "1.0"): no newer, so DataBasePing finds no new version.
+        public static readonly string Version = Environment.GetEnvironmentVariable("GAME_VERSION") ?? "1.0";
         // Leagues 0..LeagueCount-1 as in LeagueList; promotion stops at the top one.
         public const int LeagueCount = 5;
         const int TopSize = 100;
