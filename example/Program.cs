@@ -10,10 +10,12 @@ public static class Program
 {
     public const string BootScene = "Boot";
 
-    /// <summary>Scene name -> the root components that scene holds (scenes are not written).</summary>
+    /// <summary>Scene name -> the root components that scene holds, or Resources paths of prefabs holding its objects (scenes are not written).</summary>
     public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
     {
         { BootScene, new[] { "FirstLevelLoad" } },
+        { "Hungar", new[] { "HungarController", "FuelController" } },
+        { "Map1", new[] { "Prefab/Game/Maps/Arena" } }, { "Map2", new[] { "Prefab/Game/Maps/Arena" } },
     };
 
     /// <summary>Makes the engine build scenes from the table; the types are looked up in the game's assembly.</summary>
@@ -25,6 +27,8 @@ public static class Program
             foreach (var typeName in roots)
             {
                 var type = typeof(Constants).Assembly.GetType(typeName);
+                var prefab = type == null ? Resources.Load<GameObject>(typeName) : null;
+                if (prefab != null) { UnityEngine.Object.Instantiate(prefab).name = prefab.name; continue; }
                 if (type == null) { Debug.Log("Host: scene " + name + ": " + typeName + " is not in the build yet"); continue; }
                 new GameObject(typeName).AddComponent(type);
             }

@@ -9,6 +9,7 @@ public class HungarTutorial : MonoBehaviour
     public static TutorialState State;
     public int Step;
     public Action CheckActiveOnLevelUp;
-    public static int GetStep() { return 0; }
+    /// <summary>The garage tutorial's step, kept in the save (0 for a new player).</summary>
+    public static int GetStep() { return Dordevel.SavePrefs.GetInt("HungarTutorial", 0); }
     public void Init() { }
 }

@@ -6,4 +6,6 @@ public class RankInfo
 {
     public string Name;
     public Sprite Icon;
+    // The player level from which this rank is held.
+    public int Level;
 }

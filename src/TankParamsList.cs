@@ -1,6 +1,9 @@
 using System;
 using UnityEngine;
 
+/// <summary>
+/// The tanks (ID = index), their classes and the stat references, from the Resources/TankParamsList asset.
+/// </summary>
 public class TankParamsList : ScriptableObject
 {
     [Serializable]
@@ -8,9 +11,27 @@ public class TankParamsList : ScriptableObject
     {
         public Sprite Icon;
     }
-    public static TankParamsList Instant;
+
+    static TankParamsList _instant;
+
+    public static TankParamsList Instant
+    {
+        get
+        {
+            if (_instant == null)
+                _instant = Resources.Load<TankParamsList>("TankParamsList");
+            return _instant;
+        }
+    }
+
     public TankParams[] TankParams;
     public TankClass[] TankClasses;
+    public TankStatWithIcon[] TankStats;
+
     public static TankParams GetTank(int id) { return Instant.TankParams[id]; }
-    public static TankStatWithIcon GetTankStat(TankStat.StatType type) { return null; }
+
+    public static TankStatWithIcon GetTankStat(TankStat.StatType type)
+    {
+        return Array.Find(Instant.TankStats, x => x.Type == type);
+    }
 }

@@ -1,10 +1,9 @@
 using System;
 using UnityEngine;
 
+/// <summary>A stat's icon and its reference value, the full bar of the stat panels.</summary>
 [Serializable]
-public class TankStatWithIcon
+public class TankStatWithIcon : TankStat
 {
-    public TankStat.StatType Type;
     public Sprite Icon;
-    public float Value;
 }

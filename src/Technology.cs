@@ -11,6 +11,8 @@ public class Technology
         public int Price;
         public int DeliverySeconds;
         public RequirementType Requirement;
+        // Multiplier of the technology's stat once this level is installed (Tower: of the reload time).
+        public float Bonus;
     }
     [Serializable]
     public class ClassLevels
@@ -23,5 +25,6 @@ public class Technology
     public Sprite BigIcon;
     public Sprite SmallIcon;
     public Type TechnoType;
+    // Levels by tank class.
     public ClassLevels[] TankClass;
 }

@@ -1,27 +1,70 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Gives each test a fresh engine, fresh game statics, a fresh PlayerPrefs file and the host's scene table.</summary>
+/// <summary>
+/// Gives each test a fresh engine, fresh game statics, a fresh PlayerPrefs file, the host's scene table, and the game
+/// server stand-in (started once per run; GAME_HOSTS sends the game's hosts to it) with a new player and device.
+/// </summary>
 public abstract class GameTest : IDisposable
 {
+    static readonly Lazy<GameServer.Server> server = new Lazy<GameServer.Server>(() => GameServer.Server.Start(0));
+    /// <summary>Every error and exception logged during the test.</summary>
+    protected readonly List<string> Errors = new List<string>();
+
     protected GameTest()
     {
         EngineLoop.Reset();
         ResetGameStatics();
         Application.LogToConsole = Environment.GetEnvironmentVariable("TEST_LOG") == "1";
+        Application.logMessageReceived += OnLog;
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "tank-tests-" + Guid.NewGuid().ToString("N") + ".json");
+        SetServer(server.Value.Port);
+        Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "player-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_DEVICE_ID", "device-" + Guid.NewGuid().ToString("N"));
         Program.Install();
     }
 
     public virtual void Dispose()
     {
         EngineLoop.Reset();
+        Application.logMessageReceived -= OnLog;
         if (File.Exists(PlayerPrefs.FilePath)) File.Delete(PlayerPrefs.FilePath);
+    }
+
+    void OnLog(string text, string trace, LogType type)
+    {
+        if (type == LogType.Error || type == LogType.Exception) Errors.Add(text);
+    }
+
+    /// <summary>Sends the game's server, time server and tuning sheet hosts to a port (a closed one: the server is down).</summary>
+    protected static void SetServer(int port)
+    {
+        Environment.SetEnvironmentVariable("GAME_HOSTS", string.Join(",",
+            new[] { "game-server.example", "time.example", "docs.google.com" }.Select(h => h + "=127.0.0.1:" + port)));
+    }
+
+    /// <summary>Starts the boot scene as the host does and runs frames until the game asks for its first scene; that name, or null.</summary>
+    protected static string Boot(int maxFrames = 600)
+    {
+        SceneManager.Load(Program.BootScene);
+        return RunUntilSceneAsked(maxFrames);
+    }
+
+    /// <summary>Runs frames until LoadLevel has started loading a scene (it loads at the next frame); its name, or null.</summary>
+    protected static string RunUntilSceneAsked(int maxFrames = 600)
+    {
+        var loading = typeof(LoadLevel).GetField("loading", BindingFlags.NonPublic | BindingFlags.Instance);
+        bool asked = EngineLoop.RunUntil(() => StaticController.LoadLevel != null && loading.GetValue(StaticController.LoadLevel) != null, maxFrames);
+        return asked ? StaticData.CurrentScene : null;
     }
 
     /// <summary>Puts every static field of the game back to its initial value, as a fresh start of the app would.</summary>
@@ -32,7 +75,17 @@ public abstract class GameTest : IDisposable
             if (type.IsGenericTypeDefinition) continue;
             foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            type.TypeInitializer?.Invoke(null, null);
+            if (type.TypeInitializer != null) RunAgain(type.TypeInitializer);
         }
+    }
+
+    // The runtime runs a static constructor only once (TypeInitializer.Invoke does nothing the second time): call it directly.
+    static void RunAgain(ConstructorInfo typeInitializer)
+    {
+        var method = new DynamicMethod("cctor", null, Type.EmptyTypes, typeInitializer.Module, true);
+        var il = method.GetILGenerator();
+        il.Emit(OpCodes.Call, typeInitializer);
+        il.Emit(OpCodes.Ret);
+        method.Invoke(null, null);
     }
 }

@@ -2,5 +2,6 @@ namespace Dordevel.UI
 {
     public interface IScreen
     {
+        void Show(object[] args = null);
     }
 }

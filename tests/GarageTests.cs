@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dordevel;
+using Dordevel.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class GarageTests : GameTest
+{
+    /// <summary>Boots a player past the tutorial (name and level as given) into the garage and lets it start.</summary>
+    static void OpenGarage(string name, int level)
+    {
+        SavePrefs.SetInt("HungarTutorial", 13);
+        SavePrefs.SetString("PlayerParams_str", new PlayerParams { Name = name, Level = level }.ToString());
+        Assert.Equal("Hungar", Boot());
+        EngineLoop.RunSeconds(2);
+        Assert.Equal("Hungar", SceneManager.GetActiveScene().name);
+    }
+
+    /// <summary>The row the server holds for this player, read through the game's own top request.</summary>
+    static string[] ServerRow()
+    {
+        List<string[]> rows = null;
+        DataBaseManager.GetTopLocal((columns, data) => rows = data);
+        return rows.Single(r => r[0] == GameCenterManager.PlayerID);
+    }
+
+    [Fact]
+    public void GarageOpensWithItsTopBarFilledAndTheTopBarButtonsNavigate()
+    {
+        OpenGarage("Tanker", 4);
+
+        var bar = Object.FindObjectOfType<HungarTopBar>();
+        Assert.Equal("Tanker", bar.GetComponentInChildren<NameTextField>().text);
+        Assert.Equal("Lv. 4", bar.LevelText.text);
+        Assert.Same(RankList.GetRankInfo(4).Icon, bar.PlayerRankIcon.sprite);
+        var counters = bar.GetComponentsInChildren<HungarUpperIndicator>().ToDictionary(i => i.Type, i => i.Text.text);
+        Assert.Equal(("250", "25", "12"), (counters[PlayerInfo.Param.Money], counters[PlayerInfo.Param.PremiumMoney], counters[PlayerInfo.Param.Fuel]));
+        Assert.IsType<HungarBottomBar>(ScreenController.GetCurrentScreen());
+        Assert.False(bar.BackButton.gameObject.activeSelf);
+        Assert.Equal("Tanker", ServerRow()[1]);
+
+        bar.PlayerInfo();
+        Assert.IsType<PlayerInfoWindow>(ScreenController.GetCurrentScreen());
+        Assert.True(bar.BackButton.gameObject.activeSelf && bar.BackButton.interactable);
+        bar.Back();
+        Assert.IsType<HungarBottomBar>(ScreenController.GetCurrentScreen());
+        Assert.False(bar.BackButton.gameObject.activeSelf);
+
+        var ads = new List<string>();
+        Application.LogCallback onLog = (text, trace, type) => { if (text.StartsWith("DordevelPlugin: Show")) ads.Add(text); };
+        Application.logMessageReceived += onLog;
+        for (int i = 0; i < 3; i++)
+            HungarController.ShowAd();
+        Application.logMessageReceived -= onLog;
+        Assert.Equal(new[] { false, false, true }, ads.Select(a => a.Contains("Rewarded")));
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void ExperiencePastTheNextLevelRaisesTheLevelOnGarageEntry()
+    {
+        SavePrefs.SetFloat("PlayerInfo_Experience", Constants.ExpToLevel(2) + 5, true);
+        OpenGarage("Tanker", 1);
+        Assert.Equal((2, 5f), (StaticData.PlayerParams.Level, PlayerInfo.Get(PlayerInfo.Param.Experience)));
+        Assert.NotNull(Object.FindObjectOfType<LevelUpWindow>());
+        Assert.Equal("Lv. 2", Object.FindObjectOfType<HungarTopBar>().LevelText.text);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void NameWindowRefusesAnEmptyNameThenSavesAndSendsNameAndCountry()
+    {
+        OpenGarage("", 1);
+        var window = Assert.IsType<PlayerNameWindow>(ScreenController.GetCurrentScreen());
+
+        window.NameInput.text = "  ";
+        window.Confirm();
+        Assert.True(Object.FindObjectOfType<PopupWindow>().isActive);
+        Assert.Equal("", StaticData.PlayerParams.Name);
+        Assert.Same(window, ScreenController.GetCurrentScreen());
+
+        window.ShowFlags();
+        var russia = window.FlagsMenu.Elements.Single(e => e.Text.text == "RUSSIA");
+        var tap = new PointerEventData(null);
+        russia.OnPointerDown(tap);
+        russia.OnPointerUp(tap);
+        Assert.Equal("ru", StaticData.PlayerParams.Region);
+        Assert.Same(CountryFlagsList.GetFlag("ru"), window.Flag.sprite);
+
+        window.NameInput.text = "Ivan";
+        window.Confirm();
+        Assert.IsType<HungarBottomBar>(ScreenController.GetCurrentScreen());
+        Assert.Equal("Ivan", Object.FindObjectOfType<HungarTopBar>().GetComponentInChildren<NameTextField>().text);
+        var saved = new PlayerParams(SavePrefs.GetString("PlayerParams_str"));
+        Assert.Equal(("Ivan", "ru"), (saved.Name, saved.Region));
+        var row = ServerRow();
+        Assert.Equal(("Ivan", "ru"), (row[1], row[3]));
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void TankIsBoughtOnlyWithItsLevelAndPriceThenPickedAndSaved()
+    {
+        OpenGarage("Tanker", 2);
+        var shop = Object.FindObjectOfType<HungarController>().TankShopWindow;
+        Assert.True(shop.SelectedMark.activeSelf);
+        var tank = TankParamsList.GetTank(1);
+
+        PlayerInfo.Set(PlayerInfo.Param.Money, tank.Price.Value + 100);
+        shop.Next();
+        Assert.False(shop.BuyButton.activeSelf);
+        shop.Buy();
+        Assert.DoesNotContain(1, StaticData.BoughtTanks);
+
+        StaticData.PlayerParams.Level = tank.Requirements.Value;
+        PlayerInfo.Set(PlayerInfo.Param.Money, tank.Price.Value - 1);
+        shop.ShowCurrentTank();
+        shop.Next();
+        shop.Buy();
+        Assert.Equal(Localizator.s("no_money"), Object.FindObjectOfType<PopupWindow>().HeadText.text);
+        Assert.DoesNotContain(1, StaticData.BoughtTanks);
+        Assert.Equal(tank.Price.Value - 1, PlayerInfo.Get(PlayerInfo.Param.Money));
+
+        PlayerInfo.Set(PlayerInfo.Param.Money, tank.Price.Value + 100);
+        shop.Buy();
+        Assert.Equal(100, PlayerInfo.Get(PlayerInfo.Param.Money));
+        Assert.True(shop.SelectButton.activeSelf);
+        shop.Select();
+        Assert.Equal(1, StaticData.PlayerParams.TankID);
+        Assert.Contains(1, SavePrefs.Get<List<int>>("BoughtTanks", null));
+        Assert.Equal(1, new PlayerParams(SavePrefs.GetString("PlayerParams_str")).TankID);
+        Assert.Empty(Errors);
+    }
+}
