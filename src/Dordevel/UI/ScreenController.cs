@@ -107,9 +107,17 @@ namespace Dordevel.UI
             if (screen == null)
             {
                 GameObject prefab = Resources.Load<GameObject>(PrefabFolder + typeof(T).Name);
-                screen = prefab != null
-                    ? UnityEngine.Object.Instantiate(prefab).GetComponentInChildren<T>(true)
-                    : new GameObject(typeof(T).Name).AddComponent<T>();
+                // Screens live in the scene's root object, as on the scene's canvas.
+                var roots = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
+                Transform canvas = roots.Length > 0 ? roots[0].transform : null;
+                if (prefab != null)
+                    screen = UnityEngine.Object.Instantiate(prefab, canvas).GetComponentInChildren<T>(true);
+                else
+                {
+                    var go = new GameObject(typeof(T).Name);
+                    go.transform.SetParent(canvas, false);
+                    screen = go.AddComponent<T>();
+                }
             }
             screens[typeof(T)] = screen;
             AbstractScreen s = screen as AbstractScreen;

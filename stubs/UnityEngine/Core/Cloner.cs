@@ -37,6 +37,9 @@ namespace UnityEngine
             }
             if (position != null) t.position = position.Value;
             if (rotation != null) t.rotation = rotation.Value;
+            // A prefab's null fields get their defaults where the copy lands, as its scene would give them.
+            if (srcRoot.isAsset)
+                foreach (var (src, dst) in pairs) Serialization.FillDefaults(dst, dst.gameObject, 0);
             foreach (var g in root.Walk(true).ToArray())
                 foreach (var c in g.components.ToArray()) if (!(c is Transform)) EngineLoop.ComponentAdded(c);
             return map[original] as Object;

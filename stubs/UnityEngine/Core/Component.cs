@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public class Component : Object
     {
-        internal bool awoken, started, enabledCalled;
+        internal bool awoken, started, enabledCalled, registered;
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject?.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }

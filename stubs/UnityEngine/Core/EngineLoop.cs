@@ -169,6 +169,8 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            if (c.registered) return;
+            c.registered = true;
             components.Add(c);
             if (c.gameObject.activeInHierarchy) Activate(c);
         }

@@ -110,7 +110,6 @@ namespace UnityEngine
             var root = BuildNode(json, null, pending);
             var resolve = Resolver(root);
             foreach (var (c, values) in pending) Serialization.Apply(values, c, resolve);
-            foreach (var (c, _) in pending) Serialization.FillDefaults(c, c.gameObject, 0);
             return root;
         }
 
