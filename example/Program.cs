@@ -13,8 +13,8 @@ public static class Program
     /// <summary>Scene name -> the root components that scene holds, or Resources paths of prefabs holding its objects (scenes are not written).</summary>
     public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
     {
-        { BootScene, new[] { "FirstLevelLoad" } },
-        { "Hungar", new[] { "HungarController", "FuelController" } },
+        { BootScene, new[] { "FirstLevelLoad", "NotificationManager" } },
+        { "Hungar", new[] { "HungarController", "FuelController", "FPSAnalitics" } },
         { "Map1", new[] { "Prefab/Game/Maps/Arena" } }, { "Map2", new[] { "Prefab/Game/Maps/Arena" } },
     };
 

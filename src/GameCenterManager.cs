@@ -182,6 +182,7 @@ public static class GameCenterManager
             else
             {
                 autorized = true;
+                AchivmentsManager.Init();
             }
         }
         NextAuthenticateStep();

@@ -53,6 +53,7 @@ public class HungarController : MonoBehaviour {
         {
             Dordevel.UI.ScreenController.Init<PlayerNameWindow>(null);
         }
+        NewInUpdateWindow.Show();
 
         // Server calls are skipped until tutorial step 13, which is also the threshold used for
         // ads.

@@ -16,7 +16,7 @@ public class TankParamsManager
         this.technologies = technologies ?? new int[0];
     }
 
-    public static TankStat.StatType StatOf(Technology.Type type)
+    static TankStat.StatType StatOf(Technology.Type type)
     {
         switch (type)
         {

@@ -58,6 +58,13 @@ public class TankShopWindow : MonoBehaviour
 
         if (!PlayerInfo.Check(tank.Price))
         {
+            if (tank.Price.Type == PlayerInfo.Param.Money)
+            {
+                // The missing coins can be paid with crystals.
+                var missing = new Price { Type = PlayerInfo.Param.Money, Value = tank.Price.Value - PlayerInfo.Get(PlayerInfo.Param.Money) };
+                MoneyExchangeWindow.Show(missing, () => { PlayerInfo.Add(missing); Buy(); });
+                return;
+            }
             string key = tank.Price.Type == PlayerInfo.Param.PremiumMoney ? "no_gold" : "no_money";
             PopupWindow.Show(Localizator.s(key), Localizator.s(key + "_message"), 1);
             return;

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A tank's guns: the machinegun and the main gun, each with its damage and reload from WeaponList and the
-/// tank's technologies. A shot leaves the fire point through BulletController toward Target when one is
+/// A tank's guns: the machinegun and the main gun, each with its damage and reload from the tank, WeaponList
+/// and the tank's technologies. A shot leaves the fire point through BulletController toward Target when one is
 /// held, else along the tank's aim; in sniper state the main gun hits harder and counts as a sniper shot.
 /// </summary>
 public class WeaponController : MonoBehaviour
@@ -22,6 +22,7 @@ public class WeaponController : MonoBehaviour
     {
         public Transform FirePoint;
     }
+    [NonSerialized]
     public Dictionary<Weapon.WeaponPlace, WeaponSlot> CurrentWeapons = new Dictionary<Weapon.WeaponPlace, WeaponSlot>();
     public bool SniperState;
     public WeaponObject Machinegun;
@@ -44,13 +45,20 @@ public class WeaponController : MonoBehaviour
     void AddSlot(Weapon.WeaponPlace place, Weapon.WeaponType type, WeaponObject weaponObject, TankParamsManager stats)
     {
         var info = WeaponList.Items[type];
-        CurrentWeapons[place] = new WeaponSlot
+        var slot = new WeaponSlot { Type = type, WeaponObject = weaponObject };
+        // The main gun is the tank's own (its Damage and ShootSpeed stats); the machinegun is the same on
+        // every tank, raised by the same technologies.
+        if (type == Weapon.WeaponType.Maingun)
         {
-            Type = type,
-            WeaponObject = weaponObject,
-            Damage = info.BaseDamage * stats.GetBonus(TankStat.StatType.Damage),
-            Reload = info.ReloadSpeed * stats.GetBonus(TankStat.StatType.ShootSpeed)
-        };
+            slot.Damage = stats.GetValue(TankStat.StatType.Damage);
+            slot.Reload = stats.GetValue(TankStat.StatType.ShootSpeed);
+        }
+        else
+        {
+            slot.Damage = info.BaseDamage * stats.GetBonus(TankStat.StatType.Damage);
+            slot.Reload = info.ReloadSpeed * stats.GetBonus(TankStat.StatType.ShootSpeed);
+        }
+        CurrentWeapons[place] = slot;
     }
 
     /// <summary>

@@ -60,11 +60,13 @@ public class WorldController : MonoBehaviour
         EnemyTargets.Add(player);
         FightUi = Instantiate(FightUiPrefab, transform);
         FightUi.Init(player);
-        StaticController.PlaceCamera(player.CameraPoint, MissionData.Missions[StaticData.CurrentMission].ColorCorrect);
-
         var mission = MissionData.Missions[StaticData.CurrentMission];
+        StaticController.PlaceCamera(player.CameraPoint, mission.ColorCorrect);
+
+        // As many bots as the garage asked the server for.
         var bots = BotDifficulty.InitializeBotDifficulty((int)(mission.Value - 1) * 2);
-        var names = BotNames.Where(n => n != StaticData.PlayerParams.Name).OrderBy(n => Random.value).ToList();
+        var taken = DataBaseManager.BotsParams.Select(b => b.PlayerParams.Name).Append(StaticData.PlayerParams.Name);
+        var names = BotNames.Except(taken).OrderBy(n => Random.value).ToList();
         for (int i = 0; i < bots.Count; i++)
         {
             var snapshot = i < DataBaseManager.BotsParams.Count ? DataBaseManager.BotsParams[i] : null;
@@ -73,7 +75,7 @@ public class WorldController : MonoBehaviour
             if (snapshot != null)
             {
                 botParams = snapshot.PlayerParams;
-                technologies = Technologies(snapshot.Technologies, 0);
+                technologies = Technologies(snapshot.Technologies);
             }
             else
                 technologies = MakeUp(bots[i].Strenght, names.Count > 0 ? names[i % names.Count] : "Bot " + (i + 1), out botParams);
@@ -106,11 +108,12 @@ public class WorldController : MonoBehaviour
             EnemyTargets.Add(target);
     }
 
-    static int[] Technologies(int[] levels, int level)
+    // A level for every technology, 0 where the server gave none.
+    static int[] Technologies(int[] levels)
     {
         var technologies = new int[TechnologiesList.Instance.Technologies.Length];
-        for (int i = 0; i < technologies.Length; i++)
-            technologies[i] = levels != null && i < levels.Length ? levels[i] : level;
+        for (int i = 0; i < technologies.Length && levels != null && i < levels.Length; i++)
+            technologies[i] = levels[i];
         return technologies;
     }
 
@@ -124,7 +127,7 @@ public class WorldController : MonoBehaviour
         int tankClass = Mathf.Clamp((int)(strenght / 20f), 0, tanks.Max(t => t.Class));
         var tank = tanks.Where(t => t.Class <= tankClass).OrderByDescending(t => t.Class).ThenBy(t => Random.value).First();
         float part = Mathf.Clamp01(strenght / 20f - tank.Class);
-        var technologies = Technologies(null, 0);
+        var technologies = Technologies(null);
         for (int i = 0; i < technologies.Length; i++)
             technologies[i] = Mathf.RoundToInt(part * TechnologiesList.Instance.Technologies[i].TankClass[tank.Class].Levels.Length);
         botParams = new PlayerParams { Name = name, Level = StaticData.PlayerParams.Level, TankID = tank.ID, Region = StaticData.PlayerParams.Region };

@@ -59,16 +59,12 @@ public abstract class GameTest : IDisposable
         return RunUntilSceneAsked(maxFrames);
     }
 
-    /// <summary>Runs frames until LoadLevel has started loading a scene (it loads at the next frame); its name, or null.</summary>
+    /// <summary>Runs frames until the game asks for a scene (it loads at the next frame); its name, or null.</summary>
     protected static string RunUntilSceneAsked(int maxFrames = 600)
-    {
-        var loading = typeof(LoadLevel).GetField("loading", BindingFlags.NonPublic | BindingFlags.Instance);
-        bool asked = EngineLoop.RunUntil(() => StaticController.LoadLevel != null && loading.GetValue(StaticController.LoadLevel) != null, maxFrames);
-        return asked ? StaticData.CurrentScene : null;
-    }
+        => EngineLoop.RunUntil(() => SceneManager.PendingScene != null, maxFrames) ? SceneManager.PendingScene : null;
 
     /// <summary>Puts every static field of the game back to its initial value, as a fresh start of the app would.</summary>
-    static void ResetGameStatics()
+    protected static void ResetGameStatics()
     {
         foreach (var type in typeof(Constants).Assembly.GetTypes())
         {

@@ -117,16 +117,20 @@ public class GarageTests : GameTest
 
         StaticData.PlayerParams.Level = tank.Requirements.Value;
         PlayerInfo.Set(PlayerInfo.Param.Money, tank.Price.Value - 1);
+        PlayerInfo.Set(PlayerInfo.Param.PremiumMoney, 0);
         shop.ShowCurrentTank();
         shop.Next();
         shop.Buy();
-        Assert.Equal(Localizator.s("no_money"), Object.FindObjectOfType<PopupWindow>().HeadText.text);
+        var exchange = Object.FindObjectOfType<MoneyExchangeWindow>();
+        exchange.Buy();
+        Assert.Equal(Localizator.s("no_gold"), Object.FindObjectOfType<PopupWindow>().HeadText.text);
         Assert.DoesNotContain(1, StaticData.BoughtTanks);
         Assert.Equal(tank.Price.Value - 1, PlayerInfo.Get(PlayerInfo.Param.Money));
 
-        PlayerInfo.Set(PlayerInfo.Param.Money, tank.Price.Value + 100);
+        PlayerInfo.Set(PlayerInfo.Param.PremiumMoney, 1);
         shop.Buy();
-        Assert.Equal(100, PlayerInfo.Get(PlayerInfo.Param.Money));
+        exchange.Buy();
+        Assert.Equal((0f, 0f), (PlayerInfo.Get(PlayerInfo.Param.Money), PlayerInfo.Get(PlayerInfo.Param.PremiumMoney)));
         Assert.True(shop.SelectButton.activeSelf);
         shop.Select();
         Assert.Equal(1, StaticData.PlayerParams.TankID);

@@ -50,9 +50,10 @@ public class UpgradeTests : GameTest
         Object.FindObjectOfType<HungarTopBar>().Back();
         EngineLoop.RunSeconds(61);
         Assert.Empty(StaticData.TechnologiesDelivered);
+        var garage = Object.FindObjectOfType<HungarController>();
         StaticData.CurrentScene = "Hungar";
         StaticController.LoadLevel.LoadScene();
-        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<HungarBottomBar>() != null, 300));
+        Assert.True(EngineLoop.RunUntil(() => garage == null, 300));
         Assert.Null(StaticData.TechnologyDelivery);
         Assert.Equal(new[] { (0, 0) }, StaticData.TechnologiesDelivered.Select(d => (d.Key, d.Value)));
         Assert.Equal(150, Money);

@@ -72,9 +72,11 @@ namespace FightUI
             PauseWindow.Show(GameController.instance);
         }
 
+        // The controls go; the scoreboard and messages stay.
         public void Hide()
         {
-            gameObject.SetActive(false);
+            foreach (var control in new Component[] { MachinegunShot, SpecialShot, BinocularsButton, PauseButton, MoveControl, CameraControll, TopPanel })
+                control.gameObject.SetActive(false);
         }
     }
 }

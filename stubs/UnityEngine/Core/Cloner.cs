@@ -93,6 +93,12 @@ namespace UnityEngine
             }
             var vt = value.GetType();
             if (vt.IsValueType) return value;
+            if (value is IDictionary dict)
+            {
+                var copy = (IDictionary)Activator.CreateInstance(vt);
+                foreach (DictionaryEntry e in dict) copy[e.Key] = CopyValue(e.Value, null, map);
+                return copy;
+            }
             if (Serialization.IsList(vt))
             {
                 var list = (IList)Activator.CreateInstance(vt);

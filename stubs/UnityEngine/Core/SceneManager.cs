@@ -38,14 +38,24 @@ namespace UnityEngine.SceneManagement
         public static int sceneCount => 1;
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { _pending = sceneName; _pendingOp = null; EngineLoop.FrameStart += LoadPending; }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => Request(sceneName, null);
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
+            var op = new AsyncOperation { progress = 0.9f };
+            Request(sceneName, op);
+            return op;
+        }
+
+        /// <summary>The scene a load has been asked for and not yet done (the last asked wins), else null.</summary>
+        public static string PendingScene => _pending;
+
+        static void Request(string sceneName, AsyncOperation op)
+        {
             _pending = sceneName;
-            _pendingOp = new AsyncOperation { progress = 0.9f };
+            _pendingOp = op;
+            EngineLoop.FrameStart -= LoadPending;
             EngineLoop.FrameStart += LoadPending;
-            return _pendingOp;
         }
 
         static void LoadPending()

@@ -25,10 +25,20 @@ namespace UnityEngine
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component)
                  && t != typeof(ScriptableObject) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
-                        && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.FieldType.IsInterface && !f.FieldType.IsPointer)
+                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType))
                         list.Add(f);
             return fieldCache[type] = list.ToArray();
+        }
+
+        /// <summary>The types Unity serializes: primitives, enums, strings, engine objects and structs, [Serializable] types, arrays and lists of them.</summary>
+        static bool IsSerializable(Type t)
+        {
+            if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && IsSerializable(t.GetElementType());
+            if (IsList(t)) return IsSerializable(t.GetGenericArguments()[0]);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                   || t.IsValueType && t.Assembly == EngineAssembly
+                   || t.IsDefined(typeof(SerializableAttribute), false) && !typeof(IDictionary).IsAssignableFrom(t) && !t.IsInterface
+                      && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace?.StartsWith("System") != true;
         }
 
         static bool IsSerializableClass(Type t)
