@@ -187,6 +187,8 @@ public class DeathmatchStatistics : MonoBehaviour
         stats.Add(GameStatsCounter.StatType.ExperienceGain, Mathf.Round(score * ExpPerScore * koef));
         if (won)
             PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.DeathMatchWon, 1);
+        PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.BulletShot, stats.GetStats(GameStatsCounter.StatType.ShootCount));
+        PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.BulletHit, stats.GetStats(GameStatsCounter.StatType.HitCount));
         BotDifficulty.UpdateMatchHistory((int)GetValue(player, StatParamType.Kill), (int)GetValue(player, StatParamType.Death));
         FightMedals.WriteMedalsToStat();
         FightMedals.SendBattleAnalitic(won ? "win" : "lose");

@@ -108,6 +108,7 @@ public class BattleTests : GameTest
         Assert.Equal(money + reward, PlayerInfo.Get(PlayerInfo.Param.Money));
         DeathmatchStatistics.ShowResult();
         Assert.Equal(money + reward, PlayerInfo.Get(PlayerInfo.Param.Money));
+        Assert.Equal((1f, 1f), (PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletShot), PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletHit)));
 
         statistics.ToGarage();
         Assert.Equal("Hungar", RunUntilSceneAsked());
