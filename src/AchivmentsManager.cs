@@ -175,14 +175,14 @@ public static class AchivmentsManager
 
 		public void TryComplete()
 		{
-			if (Incremental)
+			if (!Incremental)
 			{
 				Completed = true;
 				Social.ReportProgress(ID, 100.0f, Complete);
 			}
 			else
 			{
-				float coef = GetValue() / Value;
+				float coef = GetValue() / Value * 100.0f;
 				Completed = coef >= 100.0f;
 				Social.ReportProgress(ID, coef, Complete);
 			}

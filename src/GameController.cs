@@ -553,8 +553,7 @@ public class GameStatsCounter
     }
 
     /// <summary>
-    /// Add(StatType) already credits PlayerStatsCounter for money, so the extra AddStat here counts
-    /// money and crystals twice. Fuel rewards are ignored.
+    /// Fuel rewards are ignored.
     /// </summary>
     public void Add(Price reward)
     {
@@ -564,11 +563,9 @@ public class GameStatsCounter
         {
             case PlayerInfo.Param.Money:
                 Add(global::GameStatsCounter.StatType.MoneyGain, value);
-                PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.MoneyGain, value);
                 break;
             case PlayerInfo.Param.PremiumMoney:
                 Add(global::GameStatsCounter.StatType.PremiunMoneyGain, value);
-                PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.PremiumMoneyGain, value);
                 break;
             case PlayerInfo.Param.Experience:
                 Add(global::GameStatsCounter.StatType.ExperienceGain, value);

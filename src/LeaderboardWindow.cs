@@ -470,13 +470,14 @@ public class LeaderboardWindow : AbstractScreen
     public static DateTime NextWeekLeagueReset()
     {
         var date = SynchronizedTime.Time; // запись синхронизации времени, время 
+        var now = date;
         // Rounds up to the next whole hour. At 14:25:30.400 it becomes 14:25:30.100, then
         // 14:26:00.100, then 15:00:00.100; the 100 ms remainder stays.
         date = date.AddMilliseconds(100 - date.Millisecond);// сброс миллисекунд
         date = date.AddSeconds(60 - date.Second);// сброс секунд 
         date = date.AddMinutes(60 - date.Minute);// сброс минут 
         // Before 03:00 on Monday the reset is the same day.
-        if (date.DayOfWeek == DayOfWeek.Monday && date.Hour < 3) // если день равен понедельнику и часам меньше 3  
+        if (date.DayOfWeek == DayOfWeek.Monday && now < date.Date.AddHours(3)) // если день равен понедельнику и часам меньше 3  
         {
             date = date.AddHours(3 - date.Hour); // сброс часов 
         }

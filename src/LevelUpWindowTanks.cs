@@ -44,7 +44,7 @@ public class LevelUpWindowTanks : MonoBehaviour
 		// one icon.
 		classIcon.sprite = TankParamsList.Instant.TankClasses[TankParamsList.GetTank(tanks[0]).Class].Icon;
 
-		Image[] unlockedIcons = tanksParent.GetComponentsInChildren<Image>();
+		Image[] unlockedIcons = tanksParent.GetComponentsInChildren<Image>(true);
 		int i2 = 0;
 		for (i2 = 0; i2 < tanks.Count && i2 < unlockedIcons.Length; i2++)
 		{

@@ -60,7 +60,7 @@ public class LevelUpWindowTechnologies : MonoBehaviour
 
 		headText.text = string.Format(Localizator.s("unlock_technology"), techClassName);
 
-		Image[] unlockedIcons = iconsParent.GetComponentsInChildren<Image>();
+		Image[] unlockedIcons = iconsParent.GetComponentsInChildren<Image>(true);
 		int i2 = 0;
 		for (i2 = 0; i2 < unlockedTechs.Count && i2 < unlockedIcons.Length; i2++)
 		{

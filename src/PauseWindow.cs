@@ -67,6 +67,7 @@ public class PauseWindow : ElementAnimator
 
 	public override void Hide(Action onHideCallback)
 	{
+		Time.timeScale = 1;
 		base.Hide(onHideCallback);
 	}
 
@@ -80,6 +81,7 @@ public class PauseWindow : ElementAnimator
 
 	private void ShowWindow()
 	{
+		Time.timeScale = 0;
 		base.Show();
 		Amplitude.Instance.logEvent("open_pause");
 	}

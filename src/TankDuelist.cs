@@ -477,12 +477,12 @@ public class TankDuelist : MonoBehaviour,  IVehicleControl
                 if (target.HasCollider(raycastHit.collider))
                     return true;
             }
-            else if (Physics.Raycast(_tankController.center + diff.normalized * 10f, diff, out raycastHit, SeekDistance, 18689))
+            if (Physics.Raycast(_tankController.center + diff.normalized * 10f, diff, out raycastHit, SeekDistance, 18689))
             {
                 if (target.HasCollider(raycastHit.collider))
                     return true;
             }
-            else if (Physics.Raycast(_tankController.TargettingTransform.position, target.center - _tankController.TargettingTransform.position, out raycastHit, SeekDistance, 18689))
+            if (Physics.Raycast(_tankController.TargettingTransform.position, target.center - _tankController.TargettingTransform.position, out raycastHit, SeekDistance, 18689))
             {
                 if (target.HasCollider(raycastHit.collider))
                     return true;

@@ -77,14 +77,14 @@ public class TechnoWindow : AbstractScreen
             // index below from going out of range.
             if (StaticData.Technologies[StaticData.TechnologyDelivery.SecondValue][techId] >=
                 TechnologiesList.Instance.Technologies[techId].TankClass[
-                        TankParamsList.Instant.TankParams[StaticData.PlayerParams.TankID].Class].Levels.Length)
+                        TankParamsList.Instant.TankParams[StaticData.TechnologyDelivery.SecondValue].Class].Levels.Length)
             {
                 StaticData.TechnologyDelivery = null;
                 return;
             }
 
             TimeSpan deltaTime = new TimeSpan(timeNow - StaticData.TechnologyDelivery.Value);
-            if (deltaTime.TotalSeconds >= TechnologiesList.Instance.Technologies[techId].TankClass[TankParamsList.Instant.TankParams[StaticData.PlayerParams.TankID].Class].
+            if (deltaTime.TotalSeconds >= TechnologiesList.Instance.Technologies[techId].TankClass[TankParamsList.Instant.TankParams[StaticData.TechnologyDelivery.SecondValue].Class].
                 Levels[StaticData.Technologies[StaticData.TechnologyDelivery.SecondValue][techId]].DeliverySeconds)
             {
                 StaticData.TechnologiesDelivered.Add(new ValuePair<int, int>(techId, StaticData.TechnologyDelivery.SecondValue));
