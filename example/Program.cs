@@ -16,6 +16,7 @@ public static class Program
         { BootScene, new[] { "FirstLevelLoad", "NotificationManager" } },
         { "Hungar", new[] { "HungarController", "FuelController", "FPSAnalitics" } },
         { "Map1", new[] { "Prefab/Game/Maps/Arena" } }, { "Map2", new[] { "Prefab/Game/Maps/Arena" } },
+        { "Tutorial", new[] { "Prefab/Game/Maps/Polygon" } },
     };
 
     /// <summary>Makes the engine build scenes from the table; the types are looked up in the game's assembly.</summary>
@@ -41,14 +42,18 @@ public static class Program
         float seconds = 120;
         for (int i = 0; i < args.Length - 1; i++)
             if (args[i] == "--seconds") seconds = float.Parse(args[i + 1], System.Globalization.CultureInfo.InvariantCulture);
-        int exceptions = 0;
-        Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) exceptions++; };
+        int exceptions = 0, errors = 0;
+        Application.logMessageReceived += (text, trace, type) =>
+        {
+            if (type == LogType.Exception) exceptions++;
+            else if (type == LogType.Error) errors++;
+        };
         Install();
         Debug.Log("Host: starting scene " + BootScene);
         SceneManager.Load(BootScene);
         EngineLoop.RunSeconds(seconds);
         if (!EngineLoop.QuitRequested) EngineLoop.Quit();
-        Debug.Log($"Host: stopped after {Time.realtimeSinceStartup:0.#} s of simulated time in scene '{SceneManager.GetActiveScene().name}', {exceptions} exception(s)");
+        Debug.Log($"Host: stopped after {Time.realtimeSinceStartup:0.#} s of simulated time in scene '{SceneManager.GetActiveScene().name}', {exceptions} exception(s), {errors} error(s)");
         return exceptions == 0 ? 0 : 1;
     }
 }

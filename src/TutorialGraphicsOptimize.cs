@@ -1,8 +1,7 @@
-using System;
-using UnityEngine;
-
-public class TutorialGraphicsOptimize : MonoBehaviour
+/// <summary>
+/// The training ground's note on the graphics; the game keeps no quality setting for it to tune, so it only
+/// starts hidden.
+/// </summary>
+public class TutorialGraphicsOptimize : TutorialMessage
 {
-    public void Init() { }
-    public void InstantHide() { }
 }
