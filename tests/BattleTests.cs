@@ -9,33 +9,7 @@ using Stat = DeathmatchStatistics.StatParamType;
 public class BattleTests : GameTest
 {
     // A signed-in player at a garage tutorial step, booted into the garage.
-    static HungarController BootToGarage(int step = 13)
-    {
-        SavePrefs.SetInt("HungarTutorial", step);
-        Assert.Equal("Hungar", Boot());
-        EngineLoop.Run(2);
-        return Object.FindObjectOfType<HungarController>();
-    }
-
     // Runs frames until LoadLevel is asked to load a scene; that scene, or null.
-    static void RunUntilFighting()
-    {
-        Assert.True(EngineLoop.RunUntil(() => GameController.isGame && Time.timeScale == 1, 300));
-    }
-
-    // A mission's map loaded as the garage loads it, its match started, the bots held still and silent.
-    static TankController StartBattle(int mission = 0)
-    {
-        BootToGarage();
-        StaticData.CurrentMission = mission;
-        StaticData.CurrentScene = MissionData.Missions[mission].LevelName;
-        StaticController.LoadLevel.LoadScene();
-        RunUntilFighting();
-        foreach (var bot in WorldController.TankDuelistList)
-            bot.LockMind(TankDuelist.DuelistBehavior.Stay, true);
-        return (TankController)WorldController.PlayerMachine;
-    }
-
     static MapActiveObject Bot(int i) => WorldController.TankDuelistMapActiveList[i];
 
     static void Kill(MapActiveObject target, MapActiveObject by, Weapon.WeaponType weapon = Weapon.WeaponType.Maingun, bool sniper = false)

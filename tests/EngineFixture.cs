@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using Dordevel;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -58,6 +59,32 @@ public abstract class GameTest : IDisposable
         SceneManager.Load(Program.BootScene);
         return RunUntilSceneAsked(maxFrames);
     }
+
+    /// <summary>Boots a player at a tutorial step (past the tutorial by default), with saved params if given, into the garage.</summary>
+    protected static HungarController BootToGarage(int step = 13, PlayerParams player = null)
+    {
+        SavePrefs.SetInt("HungarTutorial", step);
+        if (player != null) SavePrefs.SetString("PlayerParams_str", player.ToString());
+        Assert.Equal("Hungar", Boot());
+        EngineLoop.RunSeconds(2);
+        return UnityEngine.Object.FindObjectOfType<HungarController>();
+    }
+
+    /// <summary>A mission's map loaded from the garage as the game loads it, its match started, the bots held still and silent.</summary>
+    protected static TankController StartBattle(int mission = 0)
+    {
+        BootToGarage();
+        StaticData.CurrentMission = mission;
+        StaticData.CurrentScene = MissionData.Missions[mission].LevelName;
+        StaticController.LoadLevel.LoadScene();
+        RunUntilFighting();
+        foreach (var bot in WorldController.TankDuelistList)
+            bot.LockMind(TankDuelist.DuelistBehavior.Stay, true);
+        return (TankController)WorldController.PlayerMachine;
+    }
+
+    protected static void RunUntilFighting()
+        => Assert.True(EngineLoop.RunUntil(() => GameController.isGame && Time.timeScale == 1, 300));
 
     /// <summary>Runs frames until the game asks for a scene (it loads at the next frame); its name, or null.</summary>
     protected static string RunUntilSceneAsked(int maxFrames = 600)

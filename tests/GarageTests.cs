@@ -10,14 +10,7 @@ using Xunit;
 public class GarageTests : GameTest
 {
     /// <summary>Boots a player past the tutorial (name and level as given) into the garage and lets it start.</summary>
-    static void OpenGarage(string name, int level)
-    {
-        SavePrefs.SetInt("HungarTutorial", 13);
-        SavePrefs.SetString("PlayerParams_str", new PlayerParams { Name = name, Level = level }.ToString());
-        Assert.Equal("Hungar", Boot());
-        EngineLoop.RunSeconds(2);
-        Assert.Equal("Hungar", SceneManager.GetActiveScene().name);
-    }
+    static void OpenGarage(string name, int level) => BootToGarage(player: new PlayerParams { Name = name, Level = level });
 
     /// <summary>The row the server holds for this player, read through the game's own top request.</summary>
     static string[] ServerRow()

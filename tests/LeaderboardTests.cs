@@ -22,14 +22,7 @@ public class LeaderboardTests : GameTest
     }
 
     /// <summary>Boots a player past the tutorial into the garage, as "Me" of region "de".</summary>
-    static void StartGarage()
-    {
-        SavePrefs.SetInt("HungarTutorial", 13);
-        Assert.Equal("Hungar", Boot());
-        StaticData.PlayerParams.Name = "Me";
-        StaticData.PlayerParams.Region = "de";
-        EngineLoop.Run(5);
-    }
+    static void StartGarage() => BootToGarage(player: new PlayerParams { Name = "Me", Region = "de" });
 
     /// <summary>Stores a player on the server through the game's request path, as updateUser from that player's game.</summary>
     static void Store(string id, string name, int exp, string region, int kills = 0, int deaths = 1, int starts = 0, int wins = 0, string accuracy = "0")

@@ -7,21 +7,6 @@ using Stat = DeathmatchStatistics.StatParamType;
 
 public class PauseLevelUpTests : GameTest
 {
-    // The garage at tutorial step 13, then the first mission's map with its match running and the bots held still.
-    static TankController StartBattle()
-    {
-        SavePrefs.SetInt("HungarTutorial", 13);
-        Assert.Equal("Hungar", Boot());
-        EngineLoop.Run(2);
-        StaticData.CurrentMission = 0;
-        StaticData.CurrentScene = MissionData.Missions[0].LevelName;
-        StaticController.LoadLevel.LoadScene();
-        Assert.True(EngineLoop.RunUntil(() => GameController.isGame && Time.timeScale == 1, 300));
-        foreach (var bot in WorldController.TankDuelistList)
-            bot.LockMind(TankDuelist.DuelistBehavior.Stay, true);
-        return (TankController)WorldController.PlayerMachine;
-    }
-
     static void Kill(MapActiveObject target, MapActiveObject by)
     {
         target.Hit(target.GetHealth(), target.center, Vector3.zero, by, Weapon.WeaponType.Maingun, false);

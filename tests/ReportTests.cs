@@ -8,14 +8,6 @@ using Xunit;
 
 public class ReportTests : GameTest
 {
-    static HungarController BootToGarage()
-    {
-        SavePrefs.SetInt("HungarTutorial", 13);
-        Assert.Equal("Hungar", Boot());
-        EngineLoop.Run(2);
-        return UnityEngine.Object.FindObjectOfType<HungarController>();
-    }
-
     [Fact]
     public void AnAchievementIsReportedWhenItsStatChangesAndAfterAnUpgrade()
     {

@@ -7,13 +7,7 @@ using Xunit;
 public class SettingsTests : GameTest
 {
     /// <summary>Boots a level 4 player past the tutorial into the garage and lets it start.</summary>
-    static void OpenGarage(string region = "")
-    {
-        SavePrefs.SetInt("HungarTutorial", 13);
-        SavePrefs.SetString("PlayerParams_str", new PlayerParams { Name = "Tanker", Level = 4, Region = region }.ToString());
-        Assert.Equal("Hungar", Boot());
-        EngineLoop.RunSeconds(2);
-    }
+    static void OpenGarage(string region = "") => BootToGarage(player: new PlayerParams { Name = "Tanker", Level = 4, Region = region });
 
     static SettingsWindow OpenSettings()
     {

@@ -10,9 +10,7 @@ public class ShopTests : GameTest
     /// <summary>A returning player (garage tutorial done) started as the host starts the game, now in the garage.</summary>
     static HungarTopBar StartInGarage()
     {
-        SavePrefs.SetInt("HungarTutorial", 13);
-        Assert.Equal("Hungar", Boot());
-        EngineLoop.Run(5);
+        BootToGarage();
         return Object.FindObjectOfType<HungarTopBar>();
     }
 

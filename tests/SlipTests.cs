@@ -8,25 +8,6 @@ using Object = UnityEngine.Object;
 /// <summary>Slips of the first commit (issue 15), each through its job.</summary>
 public class SlipTests : GameTest
 {
-    static void BootToGarage()
-    {
-        SavePrefs.SetInt("HungarTutorial", 13);
-        Assert.Equal("Hungar", Boot());
-        EngineLoop.Run(2);
-    }
-
-    static MapActiveObject StartBattle()
-    {
-        BootToGarage();
-        StaticData.CurrentMission = 0;
-        StaticData.CurrentScene = MissionData.Missions[0].LevelName;
-        StaticController.LoadLevel.LoadScene();
-        Assert.True(EngineLoop.RunUntil(() => GameController.isGame && Time.timeScale == 1, 300));
-        foreach (var bot in WorldController.TankDuelistList)
-            bot.LockMind(TankDuelist.DuelistBehavior.Stay, true);
-        return WorldController.PlayerMachine;
-    }
-
     [Fact]
     public void ADestroyedObjectsMoneyAndCrystalsAreCountedOnceInThePlayersStats()
     {

@@ -12,16 +12,6 @@ public class TutorialTests : GameTest
         tank.Hit(tank.GetHealth(), tank.center, Vector3.zero, WorldController.PlayerMachine, Weapon.WeaponType.Maingun, sniper);
     }
 
-    // A named player at a garage tutorial step, booted into the garage.
-    static HungarTutorial BootToGarage(int step)
-    {
-        SavePrefs.SetInt("HungarTutorial", step);
-        SavePrefs.SetString("PlayerParams_str", new PlayerParams { Name = "Tanker", Level = 1 }.ToString());
-        Assert.Equal("Hungar", Boot());
-        EngineLoop.Run(3);
-        return HungarTutorial.instantiate;
-    }
-
     [Fact]
     public void ANewPlayerDrivesThroughThePointsKillsTheTargetsThenSnipesThemAndIsSentToTheGarage()
     {
@@ -80,7 +70,8 @@ public class TutorialTests : GameTest
     [Fact]
     public void TheFirstUpgradeIsTheTowerAndOnceItIsInTheTutorialLeadsToTheFirstBattle()
     {
-        var tutorial = BootToGarage(7);
+        BootToGarage(7, new PlayerParams { Name = "Tanker", Level = 1 });
+        var tutorial = HungarTutorial.instantiate;
         var overlays = tutorial.Container;
         Assert.Equal(Localizator.s("tutorial_upgrade"), overlays.TutorialMessage.Text.text);
         Assert.True(overlays.Hand.gameObject.activeSelf);
@@ -112,7 +103,8 @@ public class TutorialTests : GameTest
     public void BackFromEachTutorialBattleTheGarageShowsTheNextTankThenTheEndAndTheSecondBattleIsTracked()
     {
         SavePrefs.SetFloat("PlayerInfo_Experience", Constants.ExpToLevel(2), true);
-        var tutorial = BootToGarage(9);
+        BootToGarage(9, new PlayerParams { Name = "Tanker", Level = 1 });
+        var tutorial = HungarTutorial.instantiate;
         var card = tutorial.Container.TutorialGetTank;
         Assert.False(card.gameObject.activeSelf);
         Object.FindObjectOfType<LevelUpWindow>().Hide();

@@ -11,12 +11,9 @@ public class UpgradeTests : GameTest
     /// <summary>Boots a player past the tutorial into the garage, then opens the upgrade screen from the bottom bar.</summary>
     static TechnoWindow OpenUpgrades(int level, string technologies = null)
     {
-        SavePrefs.SetInt("HungarTutorial", 13);
-        SavePrefs.SetString("PlayerParams_str", new PlayerParams { Name = "Tanker", Level = level }.ToString());
         if (technologies != null)
             SavePrefs.Set("Technologies_Tank0", technologies.Select(c => c - '0').ToArray());
-        Assert.Equal("Hungar", Boot());
-        EngineLoop.RunSeconds(2);
+        BootToGarage(player: new PlayerParams { Name = "Tanker", Level = level });
         Object.FindObjectOfType<HungarBottomBar>().Upgrades();
         return Assert.IsType<TechnoWindow>(ScreenController.GetCurrentScreen());
     }
