@@ -25,7 +25,7 @@ public class DestroyblePart : DestroybleObject
             {
                 if (parent.parent == null)
                 {
-                    Debug.LogError(gameobject.name + ".DestroyblePart: Miss TargetObject");
+                    Debug.LogError(gameObject.name + ".DestroyblePart: Miss TargetObject");
                     return;
                 }
                 else {

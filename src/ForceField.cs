@@ -78,8 +78,8 @@ public class ForceField : MonoBehaviour
 
         _colorSequence.Play();
         isActive = true;
-        // A new Show does not cancel a pending Hide from an earlier Show, so the two timers can
-        // overlap.
+        // A new Show replaces a pending Hide from an earlier Show.
+        CancelInvoke("Hide");
         Invoke("Hide", time);
     }
 

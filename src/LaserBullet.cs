@@ -84,7 +84,7 @@ public class LaserBullet : BulletBase
         transform.LookAt(targetPos);
         _velocity = (targetPos - startPos).normalized * speed;
 
-        LaunchInit(startPos, damage, senderFaction, explosionRange, explosionForce, speed, sender, weaponType);
+        LaunchInit(startPos, damage, senderFaction, explosionRange, explosionForce, speed, sender, weaponType, sniperShot);
     }
 
     public override void Launch(Vector3 startPos, MapActiveObject target, float damage, DestroybleObject.Faction senderFaction, float explosionRange, float explosionForce,
@@ -95,7 +95,7 @@ public class LaserBullet : BulletBase
         transform.LookAt(_target.center);
         _velocity = (_target.center - startPos).normalized * speed;
 
-        LaunchInit(startPos, damage, senderFaction, explosionRange, explosionForce, speed, sender, weaponType);
+        LaunchInit(startPos, damage, senderFaction, explosionRange, explosionForce, speed, sender, weaponType, sniperShot);
     }
 
     protected override void LaunchInit(Vector3 startPos, float damage, DestroybleObject.Faction senderFaction, float explosionRange, float explosionForce,
@@ -109,6 +109,9 @@ public class LaserBullet : BulletBase
         _speed = speed;
         _damage = damage;
         _senderFaction = senderFaction;
+        _explosionRange = explosionRange;
+        _explosionForce = explosionForce;
+        _sniperShot = sniperShot;
 
         RaycastHit hit;
         // Нет ли препятствия перед стартом
@@ -153,7 +156,7 @@ public class LaserBullet : BulletBase
             {
                 if (target.faction != DestroybleObject.Faction.Enemy || _senderFaction != DestroybleObject.Faction.Enemy)
                 {
-                    target.Hit(_damage, point, _velocity, _sender, _weaponType);
+                    target.Hit(_damage, point, _velocity, _sender, _weaponType, _sniperShot);
                 }
             }
         }

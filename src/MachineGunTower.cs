@@ -111,6 +111,7 @@ public class MachineGunTower : MonoBehaviour {
         float damage = minDamage != maxDamage ? Random.Range(minDamage, maxDamage) : minDamage;
         Vector3 targetPosition = target + GetScatterVector();
         yield return new WaitForSeconds(delay);
+        BulletController.Launch(BulletController.BulletsType.Bullet, gunPosition.position, targetPosition, damage, _mapActiveObject.faction, 0f, 0f, 300f, _mapActiveObject, Weapon.WeaponType.Machinegun);
     }
 
     protected Vector3 GetScatterVector()

@@ -156,6 +156,7 @@ public class RadarImpulse : Explosion {
 			if (_targetMapActiveObject != null) {
 				if (!_targetMapActiveObject.isActive) {
 					Hide();
+					_targetMapActiveObject = null;
 				}
 			}
 		}

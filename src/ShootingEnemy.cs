@@ -154,7 +154,7 @@ public class ShootingEnemy : MonoBehaviour
 					Vector3 toRotation = Vector3.Project(direction, GunPosition.forward);
 					// Ratio of the projection on gun forward to the full direction, the cosine of
 					// the aiming error.
-					float cos = toRotation.magnitude / direction.magnitude;
+					float cos = Vector3.Dot(toRotation, GunPosition.forward) / direction.magnitude;
 					if (cos > _minCos)
 					{
 						StartCoroutine("ShotCoroutine");

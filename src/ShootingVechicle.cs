@@ -22,7 +22,8 @@ public class ShootingVechicle : MachineGunTower
     protected override void Init()
     {
         base.Init();
-        _rotateAngle    = _startRotateAngle = gunRotatePoint.forward;
+        _rotateAngle = gunRotatePoint.forward;
+        _startRotateAngle = gunRotatePoint.localEulerAngles;
 
 		_onTarget = false;
     }
@@ -96,11 +97,11 @@ public class ShootingVechicle : MachineGunTower
         var localeuler = gunRotatePoint.transform.localEulerAngles;
         if (!gunRotateX)
         {
-            localeuler.y = _startRotateAngle.y;
+            localeuler.x = _startRotateAngle.x;
         }
         if (!gunRotateY)
         {
-            localeuler.x = _startRotateAngle.x;
+            localeuler.y = _startRotateAngle.y;
         }
         localeuler.z = _startRotateAngle.z;
         gunRotatePoint.transform.localEulerAngles = localeuler;

@@ -30,6 +30,7 @@ public class WorldController : MonoBehaviour
     public string[] BotNames;
 
     DuelRespController _resp;
+    DestroybleObject[] _mapObjects;
 
     public static bool IsGroundCollider(Collider collider)
     {
@@ -47,6 +48,10 @@ public class WorldController : MonoBehaviour
         TreeList = FindObjectsOfType<Tree>().ToList();
         VehiclesList = FindObjectsOfType<Vehicle>().Cast<MapActiveObject>().ToList();
         BuildingsPartsList = FindObjectsOfType<BuildingPart>().Cast<MapActiveObject>().ToList();
+        // The map's own objects stand before they are sorted by side: a building part takes its building's.
+        _mapObjects = FindObjectsOfType<DestroybleObject>().Where(o => o is Tree || o is CollisionTree || o is Building || o is Vehicle).ToArray();
+        foreach (var mapObject in _mapObjects)
+            mapObject.Init();
         foreach (var target in VehiclesList.Concat(BuildingsPartsList))
             Register(target);
 
@@ -135,14 +140,17 @@ public class WorldController : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts every tank back at its start alive and full, clears the scores and pickups, and starts the
+    /// Puts every tank and map object back at its start alive and full, clears the scores and pickups, and starts the
     /// match clock (which runs once time does).
     /// </summary>
     public void StartLevel()
     {
         _resp.Clear();
         FightMedals.Clear();
-        FightMedalsCounter.Init(TankDuelistMapActiveList.Prepend(PlayerMachine).ToArray());
+        // Every map object that can kill or be killed is counted as the tanks are.
+        FightMedalsCounter.Init(TankDuelistMapActiveList.Prepend(PlayerMachine).Concat(_mapObjects.OfType<MapActiveObject>()).Concat(BuildingsPartsList).ToArray());
+        foreach (var mapObject in _mapObjects)
+            mapObject.Init();
         FightUi.PlayerReInit();
         foreach (var duelist in TankDuelistList)
             duelist.ReInit();

@@ -90,7 +90,7 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static void Kill(this Tween t, bool complete = false) => t.DoKill(complete);
+        public static void Kill(this Tween t, bool complete = false) => t?.DoKill(complete);
         public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
         public static T Play<T>(this T t) where T : Tween { t.playing = true; return t; }
     }

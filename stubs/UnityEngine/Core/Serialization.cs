@@ -48,9 +48,10 @@ namespace UnityEngine
         internal static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 
         /// <summary>Gives null serialized fields what Unity's deserializer and the absent scene would (design.md).</summary>
-        internal static void FillDefaults(object target, GameObject owner, int depth)
+        internal static void FillDefaults(object target, GameObject owner, int depth, Component self = null)
         {
             if (target == null || depth > MaxDepth || target.GetType().Assembly == EngineAssembly) return;
+            self = self ?? target as Component;
             foreach (var f in SerializedFields(target.GetType()))
             {
                 var ft = f.FieldType;
@@ -59,7 +60,7 @@ namespace UnityEngine
                     if (!ft.IsPrimitive && !ft.IsEnum && ft.Assembly != EngineAssembly && ft.IsDefined(typeof(SerializableAttribute), false))
                     {
                         var boxed = f.GetValue(target);
-                        FillDefaults(boxed, owner, depth + 1);
+                        FillDefaults(boxed, owner, depth + 1, self);
                         f.SetValue(target, boxed);
                     }
                     continue;
@@ -67,14 +68,14 @@ namespace UnityEngine
                 var value = f.GetValue(target);
                 if (value != null)
                 {
-                    if (IsSerializableClass(ft)) FillDefaults(value, owner, depth + 1);
+                    if (IsSerializableClass(ft)) FillDefaults(value, owner, depth + 1, self);
                     continue;
                 }
-                f.SetValue(target, DefaultFor(ft, f.Name, owner, depth));
+                f.SetValue(target, DefaultFor(ft, f.Name, owner, depth, self));
             }
         }
 
-        static object DefaultFor(Type ft, string fieldName, GameObject owner, int depth)
+        static object DefaultFor(Type ft, string fieldName, GameObject owner, int depth, Component self)
         {
             if (ft == typeof(string)) return "";
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
@@ -82,7 +83,7 @@ namespace UnityEngine
             if (IsSerializableClass(ft))
             {
                 var inst = Activator.CreateInstance(ft, true);
-                FillDefaults(inst, owner, depth + 1);
+                FillDefaults(inst, owner, depth + 1, self);
                 return inst;
             }
             if (!typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract && !typeof(Component).IsAssignableFrom(ft)) return null;
@@ -93,7 +94,7 @@ namespace UnityEngine
                 if (!typeof(Transform).IsAssignableFrom(ft) && ft != typeof(GameObject))
                     for (var t = owner.transform; t != null; t = t.parent)
                     {
-                        var found = t.gameObject.GetComponent(ft);
+                        var found = t.gameObject.components.FirstOrDefault(c => c != self && !c.destroyed && ft.IsInstanceOfType(c));
                         if (found != null) return found;
                     }
                 if (ft.IsAbstract || _childDepth >= MaxDepth) return null;
