@@ -11,11 +11,7 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
 
-    public enum Ease
-    {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce
-    }
+    public enum Ease { Linear, InSine, OutQuad }
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
@@ -219,39 +215,8 @@ namespace DG.Tweening.Core
 
     internal static class EaseCurve
     {
-        const float Back = 1.70158f;
-
-        internal static float Evaluate(Ease ease, float t)
-        {
-            if (ease == Ease.Unset) ease = Ease.OutQuad;
-            if (ease == Ease.Linear) return t;
-            int kind = (ease - Ease.InSine) / 3;
-            switch ((ease - Ease.InSine) % 3)
-            {
-                case 0: return In(kind, t);
-                case 1: return 1f - In(kind, 1f - t);
-                default: return t < 0.5f ? In(kind, 2f * t) / 2f : 1f - In(kind, 2f - 2f * t) / 2f;
-            }
-        }
-
-        static float In(int kind, float t)
-        {
-            switch (kind)
-            {
-                case 0: return 1f - MathF.Cos(t * MathF.PI / 2f);
-                case 1: return t * t;
-                case 2: return t * t * t;
-                case 3: return t * t * ((Back + 1f) * t - Back);
-                default: return 1f - OutBounce(1f - t);
-            }
-        }
-
-        static float OutBounce(float t)
-        {
-            if (t < 1f / 2.75f) return 7.5625f * t * t;
-            if (t < 2f / 2.75f) return 7.5625f * (t -= 1.5f / 2.75f) * t + 0.75f;
-            if (t < 2.5f / 2.75f) return 7.5625f * (t -= 2.25f / 2.75f) * t + 0.9375f;
-            return 7.5625f * (t -= 2.625f / 2.75f) * t + 0.984375f;
-        }
+        // OutQuad is DOTween's default ease.
+        internal static float Evaluate(Ease ease, float t) =>
+            ease == Ease.Linear ? t : ease == Ease.InSine ? 1f - MathF.Cos(t * MathF.PI / 2f) : t * (2f - t);
     }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
             if (!_clips.TryGetValue(name, out var c)) _clips[name] = c = new AnimationClip { name = name };
             return c;
         }
-        public void AddClip(AnimationClip c, string name) => _clips[name] = c;
         // Without a default clip set, Play() plays a blank one.
         public bool Play() => Play(clip != null ? clip : GetClip(""));
         public bool Play(string name) => Play(GetClip(name));
@@ -31,7 +30,7 @@ namespace UnityEngine
         public void Stop() => _playing = null;
     }
 
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+    public enum AnimatorUpdateMode { Normal, UnscaledTime }
 
     public struct AnimatorClipInfo
     {

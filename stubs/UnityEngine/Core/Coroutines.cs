@@ -38,27 +38,12 @@ namespace UnityEngine
         }
         public override void Reset() => _until = -1;
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
-        bool _done;
-        public bool isDone { get => _done; protected internal set { _done = value; if (value) completed?.Invoke(this); } }
+        public bool isDone { get; protected internal set; }
         public float progress { get; protected internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
     }
 
     public sealed class Coroutine : YieldInstruction

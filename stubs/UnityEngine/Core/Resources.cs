@@ -61,8 +61,6 @@ namespace UnityEngine
                 .Select(n => Load(path.Trim('/') + "/" + StripExtension(n), type)).Where(o => o != null).ToArray();
         }
 
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1 };
-
         static string StripExtension(string n) => n.EndsWith(".prefab.json") ? n.Substring(0, n.Length - 12) : Path.GetFileNameWithoutExtension(n);
         static string File(string path, string ext) => Path.Combine(Root, path + ext);
         static Object Cached(string key, Func<Object> make)

@@ -5,22 +5,18 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         internal Scene(int handle) { this.handle = handle; }
         public int handle { get; }
         public string name => SceneManager.NameOf(handle);
-        public bool isLoaded => handle != 0;
-        public bool IsValid() => handle != 0;
-        public int buildIndex => -1;
         public GameObject[] GetRootGameObjects()
         {
             var h = handle;
             return EngineLoop.SceneObjects().Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray();
         }
-        public int rootCount => GetRootGameObjects().Length;
     }
 
     public static class SceneManager
@@ -35,10 +31,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         internal static string NameOf(int handle) => handle == DontDestroyHandle ? "DontDestroyOnLoad" : names.TryGetValue(handle, out var n) ? n : "";
         public static Scene GetActiveScene() => new Scene(ActiveHandle);
-        public static int sceneCount => 1;
-
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Request(sceneName, null);
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {

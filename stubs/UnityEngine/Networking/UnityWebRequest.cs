@@ -13,7 +13,7 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false });
 
@@ -27,8 +27,6 @@ namespace UnityEngine.Networking
         public int timeout { get; set; }
         public bool isDone { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
@@ -40,8 +38,6 @@ namespace UnityEngine.Networking
         }
 
         public static UnityWebRequest Get(string url) => new UnityWebRequest(url, "GET");
-
-        public static UnityWebRequest Post(string url, WWWForm form) => PostForm(url, form.data);
 
         // postData is sent as it is, as an application/x-www-form-urlencoded body.
         public static UnityWebRequest Post(string url, string postData) => PostForm(url, Encoding.UTF8.GetBytes(postData ?? ""));
@@ -55,8 +51,6 @@ namespace UnityEngine.Networking
 
         public void SetRequestHeader(string name, string value) => requestHeaders.Add(new KeyValuePair<string, string>(name, value));
 
-        public string GetResponseHeader(string name) => responseHeaders.TryGetValue(name, out string value) ? value : null;
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (!isDone)
@@ -64,17 +58,9 @@ namespace UnityEngine.Networking
             return new UnityWebRequestAsyncOperation(this);
         }
 
-        public void Abort()
-        {
-            if (!isDone)
-                aborted = true;
-        }
-
         public void Dispose() { }
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-
-        public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
 
         void Perform()
         {

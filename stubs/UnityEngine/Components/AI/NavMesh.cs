@@ -1,25 +1,22 @@
 // Stand-in for Unity's NavMesh on a flat world: every point is on the mesh and every path is a straight line.
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+    public enum NavMeshPathStatus { PathComplete, PathInvalid }
 
     public struct NavMeshHit
     {
         public Vector3 position;
         public bool hit;
-        public float distance;
     }
 
     public class NavMeshPath
     {
         public Vector3[] corners { get; internal set; } = new Vector3[0];
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-        public void ClearCorners() => corners = new Vector3[0];
     }
 
     public static class NavMesh
     {
-        public const int AllAreas = -1;
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {

@@ -12,9 +12,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public Vector2 position, delta, pressPosition;
-        public InputButton button;
         public PointerEventData(EventSystem eventSystem) { }
     }
 

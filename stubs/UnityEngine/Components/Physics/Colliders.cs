@@ -1,5 +1,4 @@
-// Stand-in for Unity's colliders, Collision, RaycastHit and LayerMask: a collider is its world bounding box.
-using System;
+// Stand-in for Unity's colliders, Collision and RaycastHit: a collider is its world bounding box.
 
 namespace UnityEngine
 {
@@ -32,23 +31,6 @@ namespace UnityEngine
         public override Bounds bounds => WorldBounds(transform, center, size);
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public override Bounds bounds
-        {
-            get
-            {
-                var s = transform.lossyScale;
-                float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-                return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * r));
-            }
-        }
-    }
-
-    public class MeshCollider : Collider { }
-
     public class WheelCollider : Component
     {
         public float brakeTorque, motorTorque, steerAngle, rpm;
@@ -70,8 +52,6 @@ namespace UnityEngine
         public ContactPoint[] contacts = new ContactPoint[0];
         public Vector3 impulse, relativeVelocity;
         public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
     public struct RaycastHit
@@ -79,23 +59,5 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point, normal;
         public float distance;
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
-    }
-
-    public struct LayerMask
-    {
-        static readonly string[] _names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
-        public int value;
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-        public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(_names, layerName);
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 }

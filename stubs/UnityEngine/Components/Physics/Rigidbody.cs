@@ -11,11 +11,9 @@ namespace UnityEngine
 
         public Rigidbody() => Physics.Hook();
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public void AddForce(Vector3 force) => velocity += force * (Time.fixedDeltaTime / mass);
         public void AddForceAtPosition(Vector3 force, Vector3 position) => AddForce(force);
-        public void AddTorque(Vector3 torque) => angularVelocity += torque * (Time.fixedDeltaTime / mass);
         // Force falls off linearly to zero at the radius, along the line from the explosion to the body.
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
         {
@@ -25,9 +23,6 @@ namespace UnityEngine
             float k = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
             AddForce((dist > 0f ? d / dist : Vector3.up) * (explosionForce * k));
         }
-        public void MovePosition(Vector3 position) => this.position = position;
-        public void MoveRotation(Quaternion rot) => rotation = rot;
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 
         internal void Step(float dt)
         {

@@ -23,17 +23,11 @@ namespace UnityEngine
             _offsets = new Dictionary<string, Vector2>(source._offsets);
             _textures = new Dictionary<string, Texture>(source._textures);
         }
-
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
 
         public Color GetColor(string name) => _colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetColor(string name, Color value) => _colors[name] = value;
-        public float GetFloat(string name) => _floats.TryGetValue(name, out var f) ? f : 0f;
         public void SetFloat(string name, float value) => _floats[name] = value;
-        public Texture GetTexture(string name) => _textures.TryGetValue(name, out var t) ? t : null;
-        public void SetTexture(string name, Texture value) => _textures[name] = value;
         public Vector2 GetTextureOffset(string name) => _offsets.TryGetValue(name, out var o) ? o : Vector2.zero;
         public void SetTextureOffset(string name, Vector2 value) => _offsets[name] = value;
     }
@@ -42,13 +36,11 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width, height;
     }
 
     public class Texture2D : Texture
     {
         public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
         // A blank 1x1 PNG.
         public byte[] EncodeToPNG() => Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
@@ -56,7 +48,5 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-        public Rect rect;
     }
 }

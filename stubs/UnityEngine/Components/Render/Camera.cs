@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f, orthographicSize = 5f;
-        public bool orthographic;
 
         // The first enabled live camera tagged "MainCamera", else the first enabled one.
         public static Camera main

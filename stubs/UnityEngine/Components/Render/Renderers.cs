@@ -22,7 +22,6 @@ namespace UnityEngine
             }
             set { _material = value; if (value != null && value.owner == null) value.owner = this; }
         }
-        public Material[] materials { get => new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -30,13 +29,11 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
 
     public class LineRenderer : Renderer
     {
         public Color startColor = Color.white, endColor = Color.white;
-        public float widthMultiplier = 1f;
         Vector3[] _positions = new Vector3[2];
 
         public int positionCount { get => _positions.Length; set => Array.Resize(ref _positions, value); }
@@ -47,17 +44,12 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         public float time = 5f;
-        public bool emitting = true;
         public void Clear() { }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
         public int particleCount { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Clear() => particleCount = 0;
         public void Emit(int count) => particleCount += count;
     }
 }

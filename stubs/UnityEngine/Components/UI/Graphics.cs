@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         [SerializeField] float _alpha = 1f;
         public float alpha { get => _alpha; set => _alpha = Mathf.Clamp01(value); }
-        public bool interactable = true, blocksRaycasts = true;
     }
 }
 
@@ -20,8 +19,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
     public class MaskableGraphic : Graphic { }
@@ -35,7 +32,6 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture;
     }
 
     public class Text : MaskableGraphic
