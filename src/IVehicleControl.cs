@@ -1,18 +1,6 @@
-using UnityEngine;
-
 /// <summary>
-/// What a driven machine on the map offers its driver (the bots' TankDuelist, the map's Vehicle).
+/// A driven machine on the map (the bots' TankDuelist, the map's Vehicle); the game calls none of its members.
 /// </summary>
 public interface IVehicleControl
 {
-    Vector3 RaycastFrontPositionWorld { get; }
-    Vector3 RaycastFrontPositionLocal { get; }
-    Rigidbody rigidbody { get; }
-    int direction { get; set; }
-    bool CanMove { get; }
-    Vector3 forward { get; }
-    float speed { get; }
-    float gasInput { get; set; }
-    float steerInput { get; set; }
-    float brakeInput { get; set; }
 }

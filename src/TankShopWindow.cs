@@ -28,12 +28,6 @@ public class TankShopWindow : MonoBehaviour
         Show((_index + 1) % TankParamsList.Instant.TankParams.Length);
     }
 
-    public void Previous()
-    {
-        int count = TankParamsList.Instant.TankParams.Length;
-        Show((_index + count - 1) % count);
-    }
-
     private void Show(int index)
     {
         _index = index;

@@ -1,5 +1,5 @@
 public class Weapon
 {
     public enum WeaponType { None, Maingun, Machinegun, Special, Ram }
-    public enum WeaponPlace { Maingun, Machinegun, SpecialGun }
+    public enum WeaponPlace { Machinegun, SpecialGun }
 }
