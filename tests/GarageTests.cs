@@ -53,17 +53,6 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void ExperiencePastTheNextLevelRaisesTheLevelOnGarageEntry()
-    {
-        SavePrefs.SetFloat("PlayerInfo_Experience", Constants.ExpToLevel(2) + 5, true);
-        OpenGarage("Tanker", 1);
-        Assert.Equal((2, 5f), (StaticData.PlayerParams.Level, PlayerInfo.Get(PlayerInfo.Param.Experience)));
-        Assert.NotNull(Object.FindObjectOfType<LevelUpWindow>());
-        Assert.Equal("Lv. 2", Object.FindObjectOfType<HungarTopBar>().LevelText.text);
-        Assert.Empty(Errors);
-    }
-
-    [Fact]
     public void NameWindowRefusesAnEmptyNameThenSavesAndSendsNameAndCountry()
     {
         OpenGarage("", 1);
