@@ -70,12 +70,12 @@ public abstract class GameTest : IDisposable
         return UnityEngine.Object.FindObjectOfType<HungarController>();
     }
 
-    /// <summary>A mission's map loaded from the garage as the game loads it, its match started, the bots held still and silent.</summary>
-    protected static TankController StartBattle(int mission = 0)
+    /// <summary>A mission's map (or the given scene) loaded from the garage as the game loads it, its match started, the bots held still and silent.</summary>
+    protected static TankController StartBattle(int mission = 0, string scene = null)
     {
         BootToGarage();
         StaticData.CurrentMission = mission;
-        StaticData.CurrentScene = MissionData.Missions[mission].LevelName;
+        StaticData.CurrentScene = scene ?? MissionData.Missions[mission].LevelName;
         StaticController.LoadLevel.LoadScene();
         RunUntilFighting();
         foreach (var bot in WorldController.TankDuelistList)

@@ -11,13 +11,7 @@ public class MapObjectTests : GameTest
     static TankController StartInTown()
     {
         Program.Scenes["Town"] = new[] { "Prefab/Game/Maps/Arena", "Prefab/Game/MapObjects/Town" };
-        BootToGarage();
-        StaticData.CurrentScene = "Town";
-        StaticController.LoadLevel.LoadScene();
-        RunUntilFighting();
-        foreach (var bot in WorldController.TankDuelistList)
-            bot.LockMind(TankDuelist.DuelistBehavior.Stay, true);
-        return (TankController)WorldController.PlayerMachine;
+        return StartBattle(scene: "Town");
     }
 
     static T Get<T>(string path) => GameObject.Find("Town").transform.Find(path).GetComponent<T>();

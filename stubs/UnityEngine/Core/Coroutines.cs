@@ -50,12 +50,10 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal IEnumerator Root;
-        internal string methodName;
         internal object waitingOn;
         internal float waitUntil;
         internal bool done;
-        internal Coroutine(MonoBehaviour owner, IEnumerator root) { this.owner = owner; Root = root; stack.Push(root); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator root) { this.owner = owner; stack.Push(root); }
     }
 
     internal static class Coroutines
@@ -65,9 +63,9 @@ namespace UnityEngine
 
         internal static void Clear() => running.Clear();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine(owner, routine) { methodName = name };
+            var co = new Coroutine(owner, routine);
             running.Add(co);
             Advance(co);
             return co;

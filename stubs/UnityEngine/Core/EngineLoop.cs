@@ -21,7 +21,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> components = new List<Component>();
         static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
-        class InvokeEntry { public MonoBehaviour target; public string method; public float time, repeat; }
+        class InvokeEntry { public MonoBehaviour target; public string method; public float time; }
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
@@ -140,7 +140,7 @@ namespace UnityEngine
                 var ps = m.GetParameters();
                 var result = m.Invoke(c, ps.Length == 0 ? null : new[] { arg });
                 if (result is System.Collections.IEnumerator routine && c is MonoBehaviour mb && !c.destroyed && c.gameObject.activeInHierarchy)
-                    Coroutines.Start(mb, routine, null);
+                    Coroutines.Start(mb, routine);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             catch (Exception e) { Debug.LogException(e); }
@@ -227,8 +227,8 @@ namespace UnityEngine
         }
 
         // ----- Invoke -----
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
-            => invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time, repeat = repeat });
+        internal static void AddInvoke(MonoBehaviour target, string method, float time)
+            => invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time });
         internal static void CancelInvoke(MonoBehaviour target, string method)
             => invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
         static void RunInvokes()
@@ -237,8 +237,8 @@ namespace UnityEngine
             {
                 if (i.target == null) { invokes.Remove(i); continue; }
                 if (i.time > Time.time + 1e-5f || !invokes.Contains(i)) continue;
-                if (i.repeat > 0) i.time += i.repeat; else invokes.Remove(i);
-                if (i.target.gameObject.activeInHierarchy || i.repeat <= 0) Call(i.target, i.method, null);
+                invokes.Remove(i);
+                Call(i.target, i.method, null);
             }
         }
     }
