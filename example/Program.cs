@@ -15,7 +15,7 @@ public static class Program
     {
         { BootScene, new[] { "FirstLevelLoad", "NotificationManager" } },
         { "Hungar", new[] { "HungarController", "FuelController", "FPSAnalitics" } },
-        { "Map1", new[] { "Prefab/Game/Maps/Arena" } }, { "Map2", new[] { "Prefab/Game/Maps/Arena" } },
+        { "Map1", new[] { "Prefab/Game/Maps/Arena" } }, { "Map2", new[] { "Prefab/Game/Maps/Arena", "Prefab/Game/MapObjects/Town" } },
         { "Tutorial", new[] { "Prefab/Game/Maps/Polygon" } },
     };
 

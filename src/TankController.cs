@@ -58,8 +58,9 @@ public class TankController : MapActiveObject
         rigidbody.velocity = Vector3.zero;
         base.Die(sender, weaponType, sniperShot);
         ExplosionController.Show(DestroyExplosion, center);
-        // The wreck stays a moment, then is hidden until its respawn.
-        Invoke("Hide", 1.5f);
+        // A bot's wreck stays a moment, then is hidden until its respawn; the player's stays, as it holds the camera.
+        if (Type != ObjectType.CurrentPlayer)
+            Invoke("Hide", 1.5f);
     }
 
     protected override void OnTriggerEnter(Collider collider)

@@ -70,13 +70,10 @@ public abstract class GameTest : IDisposable
         return UnityEngine.Object.FindObjectOfType<HungarController>();
     }
 
-    /// <summary>A mission's map (or the given scene) loaded from the garage as the game loads it, its match started, the bots held still and silent.</summary>
-    protected static TankController StartBattle(int mission = 0, string scene = null)
+    /// <summary>A mission's map loaded from the garage as the game loads it, its match started, the bots held still and silent.</summary>
+    protected static TankController StartBattle(int mission = 0)
     {
-        BootToGarage();
-        StaticData.CurrentMission = mission;
-        StaticData.CurrentScene = scene ?? MissionData.Missions[mission].LevelName;
-        StaticController.LoadLevel.LoadScene();
+        BootToGarage().StartMission(mission);
         RunUntilFighting();
         foreach (var bot in WorldController.TankDuelistList)
             bot.LockMind(TankDuelist.DuelistBehavior.Stay, true);

@@ -7,11 +7,14 @@ using Stat = GameStatsCounter.StatType;
 
 public class MapObjectTests : GameTest
 {
-    // A deathmatch on the arena with the Town's objects on it, loaded from the garage, the bots held still.
+    // The city mission (Map2: the arena with the Town's objects on it), loaded from the garage, the bots held
+    // still west of the town, where its guns don't reach them.
     static TankController StartInTown()
     {
-        Program.Scenes["Town"] = new[] { "Prefab/Game/Maps/Arena", "Prefab/Game/MapObjects/Town" };
-        return StartBattle(scene: "Town");
+        var player = StartBattle(1);
+        for (int i = 0; i < WorldController.TankDuelistList.Count; i++)
+            Place(WorldController.TankDuelistList[i], -120, -30 + 10 * i);
+        return player;
     }
 
     static T Get<T>(string path) => GameObject.Find("Town").transform.Find(path).GetComponent<T>();
