@@ -84,7 +84,8 @@ public class LeaderboardTests : GameTest
         Assert.Equal(new[] { 0, rows[5].transform.GetSiblingIndex() - 1, rows[7].transform.GetSiblingIndex() - 1 },
             bands.Select(b => b.transform.GetSiblingIndex()));
         Assert.Same(LeagueList.GetLeague(1).Icon, bands[0].Icon.sprite);
-        Assert.Equal("+5", bands[0].Crystals.text);
+        Assert.NotNull(bands[0].Icon.sprite);
+        Assert.Equal(new[] { "+5", "+2", "+1" }, bands.Select(b => b.Crystals.text));
         Assert.False(bands[2].Icon.gameObject.activeSelf);
 
         var top = leaderboard.LeaderboardLeagueTop;
@@ -96,30 +97,46 @@ public class LeaderboardTests : GameTest
         Assert.Empty(Errors);
     }
 
+    /// <summary>Enters the garage again, as after a battle; the league reward window it shows, or null.</summary>
+    static LeagueRewardWindow EnterGarage()
+    {
+        StaticData.CurrentScene = "Hungar";
+        StaticController.LoadLevel.LoadScene();
+        EngineLoop.RunSeconds(2);
+        return UnityEngine.Object.FindObjectOfType<LeagueRewardWindow>();
+    }
+
     [Fact]
-    public void ALeagueRewardDueIsPaidOnceAtTheGarageStartAndShowsTheOldAndNewLeague()
+    public void ALeagueRewardDueIsPaidOnceAtTheGarageStartAndTheWeeksTopGoesUpOneLeague()
     {
         StartGarage();
         Assert.Null(UnityEngine.Object.FindObjectOfType<LeagueRewardWindow>());
         float money = PlayerInfo.Get(PlayerInfo.Param.Money), crystals = PlayerInfo.Get(PlayerInfo.Param.PremiumMoney);
 
-        server.EndWeek(); // alone in the bronze league this week: among the top five, so promoted
-        StaticData.CurrentScene = "Hungar";
-        StaticController.LoadLevel.LoadScene();
-        EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<LeagueRewardWindow>() != null, 300);
-        var window = UnityEngine.Object.FindObjectOfType<LeagueRewardWindow>();
+        // Week one: five others gain more than Me in bronze, so they go up and Me, sixth, is in the drop band.
+        for (int i = 1; i <= 5; i++)
+        {
+            Store("p" + i, "P" + i, 1000, "de");
+            Store("p" + i, "P" + i, 2000, "de");
+        }
+        server.EndWeek();
+        Assert.NotNull(EnterGarage());
+        Assert.Equal(0, StaticData.PlayerParams.League);
+        Assert.Equal((money + 100, crystals + 1), (PlayerInfo.Get(PlayerInfo.Param.Money), PlayerInfo.Get(PlayerInfo.Param.PremiumMoney)));
+
+        // Week two: Me, alone in bronze, is its top, while a silver player plays too.
+        Store("p1", "P1", 3000, "de");
+        server.EndWeek();
+        var window = EnterGarage();
         Assert.Equal(1, StaticData.PlayerParams.League);
-        Assert.Equal(money + 1000, PlayerInfo.Get(PlayerInfo.Param.Money));
-        Assert.Equal(crystals + 10, PlayerInfo.Get(PlayerInfo.Param.PremiumMoney));
+        Assert.Equal((money + 1100, crystals + 11), (PlayerInfo.Get(PlayerInfo.Param.Money), PlayerInfo.Get(PlayerInfo.Param.PremiumMoney)));
         Assert.Same(LeagueList.GetLeague(0).Icon, window.transform.Find("leagueIcon").GetComponent<Image>().sprite);
         Assert.Same(LeagueList.GetLeague(1).Icon, window.transform.Find("leagueIconNew").GetComponent<Image>().sprite);
-        EngineLoop.RunSeconds(4);
+        EngineLoop.RunSeconds(2);
         Assert.Equal(("1000", "10"), (TextOf(window, "coinText"), TextOf(window, "crystalText")));
 
-        StaticController.LoadLevel.LoadScene();
-        EngineLoop.RunSeconds(2);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<LeagueRewardWindow>());
-        Assert.Equal(money + 1000, PlayerInfo.Get(PlayerInfo.Param.Money));
+        Assert.Null(EnterGarage());
+        Assert.Equal(money + 1100, PlayerInfo.Get(PlayerInfo.Param.Money));
         Assert.Equal(1, StaticData.PlayerParams.League);
         Assert.Empty(Errors);
     }

@@ -83,7 +83,7 @@ public class ReportTests : GameTest
         var saved = new Dictionary<string, float> { { "HealthC", 5 } };
         PlayerPrefs.SetString(SavePrefs.SHA1("BotDiffculityCalcCoefs"), SavePrefs.ConvertToHex(SavePrefs.EncryptByRijndael(SavePrefs.SerializeToBytes(saved))));
         new GameObject("DownloadRemoteParams").AddComponent<DownloadRemoteParams>().Download();
-        Assert.Equal(0.7f, BotDifficulty.GetHealth(0), 3); // the sheet's row "HealthC 0,7"
+        Assert.Equal(0.8f, BotDifficulty.GetHealth(0), 3); // the sheet's row "HealthC 0,8" (the code's default is 0.7)
 
         foreach (var (kills, deaths) in new[] { (4, 2), (3, 0), (0, 1), (2, 2), (1, 1) })
             BotDifficulty.UpdateMatchHistory(kills, deaths);

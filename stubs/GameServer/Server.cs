@@ -23,10 +23,11 @@ namespace GameServer
         const int TopSize = 100;
 
         // Rows in the form BotDifficulty.LoadFromGD parses: name TAB value ('|' lists; a decimal comma is allowed).
-        // The values are the code's own defaults; Difficulty and Strenght* are the player's state and are not sent.
-        const string Sheet = "FirstBattle%\t0.3|0.4|0.5\nSecondBattle%\t0,4|0,5|0,5|0,6\nStrMaxDelta\t25\n" +
+        // The code's own defaults but for StrMaxDelta, HealthC and DamageC, tuned here; Difficulty and Strenght* are the
+        // player's state and are not sent.
+        const string Sheet = "FirstBattle%\t0.3|0.4|0.5\nSecondBattle%\t0,4|0,5|0,5|0,6\nStrMaxDelta\t30\n" +
             "StrRandMin\t-5\nStrRandMax\t5\nStrRandKDCoef\t0,5\nStrAlpha\t10\nDiffAlpha\t0,15\nDiffMin\t0,2\n" +
-            "DiffMax\t0,8\nStrDropB\t6,5\nStrIncrB\t10\nHealthB\t0,6\nHealthC\t0,7\nDamageB\t0,6\nDamageC\t0,7\n";
+            "DiffMax\t0,8\nStrDropB\t6,5\nStrIncrB\t10\nHealthB\t0,6\nHealthC\t0,8\nDamageB\t0,6\nDamageC\t0,8\n";
 
         // The columns DataBaseManager.PlayerSnapshot reads.
         static readonly string[] PlayerColumns =
@@ -332,9 +333,11 @@ namespace GameServer
             lock (sync)
             {
                 week = WeekOf(DateTime.UtcNow);
-                foreach (int league in players.Values.Where(p => p.InWeek).Select(p => p.League).Distinct().ToList())
+                // Every league is ranked before anyone moves, so nobody is moved twice.
+                var rankings = players.Values.Where(p => p.InWeek).Select(p => p.League).Distinct().ToList()
+                    .Select(league => (league, ranked: WeekRanking(league))).ToList();
+                foreach (var (league, ranked) in rankings)
                 {
-                    var ranked = WeekRanking(league);
                     int border = Math.Max(ranked.Count - 5, 5);
                     for (int i = 0; i < ranked.Count; i++)
                     {
