@@ -31,6 +31,7 @@ public abstract class GameTest : IDisposable
         SetServer(server.Value.Port);
         Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "player-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DEVICE_ID", "device-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_ROOTED", null);
         Program.Install();
     }
 

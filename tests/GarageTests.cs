@@ -49,6 +49,14 @@ public class GarageTests : GameTest
             HungarController.ShowAd();
         Application.logMessageReceived -= onLog;
         Assert.Equal(new[] { false, false, true }, ads.Select(a => a.Contains("Rewarded")));
+        Assert.Null(Object.FindObjectOfType<PopupWindow>());
+
+        // On a rooted device the garage warns as it opens.
+        System.Environment.SetEnvironmentVariable("GAME_ROOTED", "1");
+        StaticData.CurrentScene = "Hungar";
+        StaticController.LoadLevel.LoadScene();
+        EngineLoop.RunSeconds(2);
+        Assert.Equal(Localizator.s("root_warning"), Assert.Single(Object.FindObjectsOfType<PopupWindow>()).HeadText.text);
         Assert.Empty(Errors);
     }
 

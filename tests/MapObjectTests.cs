@@ -266,6 +266,13 @@ public class MapObjectTests : GameTest
         EngineLoop.Run(1);
         Assert.True(hidden.activeSelf);
 
+        tools.AddComponent<RootCheckerExample>();
+        EngineLoop.Run(1);
+        Assert.Equal(new[] { "Unknown" }, GUI.Labels);
+        GUI.SimulateClick("Check is device rooted");
+        EngineLoop.Run(1);
+        Assert.Equal(new[] { "NotRooted" }, GUI.Labels);
+
         var shop = new GameObject("Shop").AddComponent<ShopWindowController>();
         new CurrencyExample().OnAddValue(5);
         Assert.EndsWith("Add 5 to currency: CurrencyExample", shop.Logger.text);

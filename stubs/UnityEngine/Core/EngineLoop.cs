@@ -30,7 +30,7 @@ namespace UnityEngine
         public static IEnumerable<T> Live<T>() where T : Component
             => components.Where(c => !c.destroyed && c is T && c.gameObject.activeInHierarchy).Cast<T>().ToArray();
 
-        /// <summary>Runs one frame: fixed steps, Start, Update, coroutines, Invoke, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: fixed steps, Start, Update, coroutines, Invoke, LateUpdate, OnGUI, end of frame, destroys.</summary>
         public static void Step()
         {
             Safe(FrameStart);
@@ -49,6 +49,7 @@ namespace UnityEngine
             Coroutines.Resume(Coroutines.Phase.Update);
             RunInvokes();
             Broadcast("LateUpdate");
+            Broadcast("OnGUI");
             Coroutines.Resume(Coroutines.Phase.EndOfFrame);
             Safe(FrameEnd);
             ProcessDestroys();

@@ -1,4 +1,6 @@
-// Stand-in for Unity's Camera, GUI, Gizmos and ScreenCapture: nothing is drawn; state holders and no-ops.
+// Stand-in for Unity's Camera, GUI, Gizmos and ScreenCapture: nothing is drawn; state holders and no-ops, GUI buttons pressed by a test.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -32,11 +34,18 @@ namespace UnityEngine
         public GUIStyle button = new GUIStyle(), label = new GUIStyle();
     }
 
+    // Immediate-mode GUI: a test presses a button by its text with SimulateClick, seen until the frame's end; the
+    // labels drawn in a frame's OnGUI are kept in Labels once the frame ends.
     public class GUI
     {
+        static readonly HashSet<string> _pressed = new HashSet<string>();
+        static readonly List<string> _drawn = new List<string>();
+        static GUI() { EngineLoop.FrameEnd += () => { _pressed.Clear(); Labels = _drawn.ToArray(); _drawn.Clear(); }; }
         public static GUISkin skin { get; } = new GUISkin();
-        public static bool Button(Rect position, string text) => false;
-        public static void Label(Rect position, string text) { }
+        public static string[] Labels { get; private set; } = new string[0];
+        public static bool Button(Rect position, string text) => _pressed.Contains(text);
+        public static void Label(Rect position, string text) => _drawn.Add(text);
+        public static void SimulateClick(string text) => _pressed.Add(text);
     }
 
     public static class Gizmos
