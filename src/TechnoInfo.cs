@@ -215,6 +215,7 @@ public class TechnoInfo : MonoBehaviour
                 });
                 TechnoWindow.Refresh(technology);
                 TechnoWindow.EquipedPopup.Show(technology, StaticData.Technologies[StaticData.PlayerParams.TankID][technology.ID]);
+                AchivmentsManager.UpgradesChanged();
             }
             else
             {

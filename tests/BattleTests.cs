@@ -8,8 +8,7 @@ using Stat = DeathmatchStatistics.StatParamType;
 
 public class BattleTests : GameTest
 {
-    // A signed-in player at a garage tutorial step, booted into the garage.
-    // Runs frames until LoadLevel is asked to load a scene; that scene, or null.
+    // The i-th bot of the match.
     static MapActiveObject Bot(int i) => WorldController.TankDuelistMapActiveList[i];
 
     static void Kill(MapActiveObject target, MapActiveObject by, Weapon.WeaponType weapon = Weapon.WeaponType.Maingun, bool sniper = false)

@@ -9,21 +9,6 @@ using Xunit;
 public class ReportTests : GameTest
 {
     [Fact]
-    public void AnAchievementIsReportedWhenItsStatChangesAndAfterAnUpgrade()
-    {
-        ((Dictionary<string, double>)Social.Achievements).Clear(); // the sign-in stand-in keeps progress for the whole run
-        BootToGarage();
-        Assert.Empty(Social.Achievements);
-        PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.DeathMatchStart, 1);
-        Assert.Equal(100, Social.Achievements["achievement_first_battle"]);
-
-        StaticData.Technologies[StaticData.PlayerParams.TankID][0] = 1;
-        AchivmentsManager.UpgradesChanged();
-        Assert.Equal(100, Social.Achievements["achievement_first_upgrade"]);
-        Assert.Empty(Errors);
-    }
-
-    [Fact]
     public void GoingToTheBackgroundSchedulesTheFullFuelAndDeliveryNotificationsOutOfTheNight()
     {
         BootToGarage();

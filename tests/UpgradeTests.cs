@@ -80,6 +80,7 @@ public class UpgradeTests : GameTest
     [Fact]
     public void ArriveNowCostsACrystalPerHourLeftPlusOneAndTheTopLevelSellsNoMore()
     {
+        ((Dictionary<string, double>)Social.Achievements).Clear(); // the sign-in stand-in keeps progress for the whole run
         var window = OpenUpgrades(4, "20000");
         PlayerInfo.Set(PlayerInfo.Param.Money, 1000);
         var info = window.TechnoInfo;
@@ -89,6 +90,7 @@ public class UpgradeTests : GameTest
         EngineLoop.RunSeconds(360);
         Assert.Equal("5", info.DeliveryPrice.text);
         info.ArriveNow();
+        Assert.Equal(100, Social.Achievements["achievement_first_upgrade"]);
         Assert.Equal(20, PlayerInfo.Get(PlayerInfo.Param.PremiumMoney));
         Assert.Equal(3, StaticData.Technologies[0][0]);
         Assert.Null(StaticData.TechnologyDelivery);
