@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Dordevel;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Stat = PlayerStatsCounter.StatType;
 
 /// <summary>Each test has its own server stand-in, so the tops and the week league hold only the players stored here.</summary>
 public class LeaderboardTests : GameTest
@@ -24,11 +26,31 @@ public class LeaderboardTests : GameTest
     /// <summary>Boots a player past the tutorial into the garage, as "Me" of region "de".</summary>
     static void StartGarage() => BootToGarage(player: new PlayerParams { Name = "Me", Region = "de" });
 
-    /// <summary>Stores a player on the server through the game's request path, as updateUser from that player's game.</summary>
-    static void Store(string id, string name, int exp, string region, int kills = 0, int deaths = 1, int starts = 0, int wins = 0, string accuracy = "0")
+    /// <summary>
+    /// Puts another player on the server as that player's game would send it: that player's id, params, experience and
+    /// stats in the game's place, then the game's own DataBaseManager.SendPlayerInfo; Me's are put back after.
+    /// </summary>
+    static void Store(string id, string name, int exp, string region, int kills = 0, int deaths = 1, int starts = 0, int wins = 0, float accuracy = 0)
     {
-        DataBaseManager.ExecuteSQLCommand(new SQLCommandSendOnly(
-            $"select * from updateUser('{id}','{name}',{exp},'{region}','',0,'',{starts},{wins},{deaths},{kills},{accuracy},0);"));
+        var playerId = typeof(GameCenterManager).GetField("dordevelUserID", BindingFlags.Static | BindingFlags.NonPublic);
+        var stats = typeof(PlayerStatsCounter).GetField("_stats", BindingFlags.Static | BindingFlags.NonPublic);
+        object myId = playerId.GetValue(null), myStats = stats.GetValue(null);
+        var myParams = StaticData.PlayerParams;
+        float myExp = PlayerInfo.Get(PlayerInfo.Param.Experience);
+
+        playerId.SetValue(null, id);
+        StaticData.PlayerParams = new PlayerParams { Name = name, Region = region };
+        PlayerInfo.Set(PlayerInfo.Param.Experience, exp - Constants.AllExpToLevel(1));
+        var values = new float[Enum.GetValues(typeof(Stat)).Length];
+        (values[(int)Stat.DeathMatchKill], values[(int)Stat.Death], values[(int)Stat.DeathMatchStart], values[(int)Stat.DeathMatchWon]) = (kills, deaths, starts, wins);
+        (values[(int)Stat.BulletShot], values[(int)Stat.BulletHit]) = (100, accuracy * 100);
+        stats.SetValue(null, values);
+        DataBaseManager.SendPlayerInfo();
+
+        playerId.SetValue(null, myId);
+        stats.SetValue(null, myStats);
+        StaticData.PlayerParams = myParams;
+        PlayerInfo.Set(PlayerInfo.Param.Experience, myExp);
     }
 
     static string TextOf(Component c, string child) => c.transform.Find(child).GetComponent<Text>().text;
@@ -45,7 +67,7 @@ public class LeaderboardTests : GameTest
         {
             string region = i % 2 == 0 ? "de" : "ru";
             Store("p" + i, "P" + i, 100000 - i * 5000, region);
-            Store("p" + i, "P" + i, 100000 - i * 5000 + (11 - i) * 1000, region, 40 - i, 10, 30, 12, "0.5");
+            Store("p" + i, "P" + i, 100000 - i * 5000 + (11 - i) * 1000, region, 40 - i, 10, 30, 12, 0.5f);
         }
         UnityEngine.Object.FindObjectOfType<HungarTopBar>().Leaderboard();
         EngineLoop.Run(2);
