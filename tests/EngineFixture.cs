@@ -71,6 +71,14 @@ public abstract class GameTest : IDisposable
         return UnityEngine.Object.FindObjectOfType<HungarController>();
     }
 
+    /// <summary>Enters the garage again as the game loads it, as after a battle, and lets it start.</summary>
+    protected static void EnterGarageAgain()
+    {
+        StaticData.CurrentScene = "Hungar";
+        StaticController.LoadLevel.LoadScene();
+        EngineLoop.RunSeconds(2);
+    }
+
     /// <summary>A mission's map loaded from the garage as the game loads it, its match started, the bots held still and silent.</summary>
     protected static TankController StartBattle(int mission = 0)
     {

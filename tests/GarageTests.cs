@@ -53,9 +53,7 @@ public class GarageTests : GameTest
 
         // On a rooted device the garage warns as it opens.
         System.Environment.SetEnvironmentVariable("GAME_ROOTED", "1");
-        StaticData.CurrentScene = "Hungar";
-        StaticController.LoadLevel.LoadScene();
-        EngineLoop.RunSeconds(2);
+        EnterGarageAgain();
         Assert.Equal(Localizator.s("root_warning"), Assert.Single(Object.FindObjectsOfType<PopupWindow>()).HeadText.text);
         Assert.Empty(Errors);
     }

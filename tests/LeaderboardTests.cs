@@ -122,9 +122,7 @@ public class LeaderboardTests : GameTest
     /// <summary>Enters the garage again, as after a battle; the league reward window it shows, or null.</summary>
     static LeagueRewardWindow EnterGarage()
     {
-        StaticData.CurrentScene = "Hungar";
-        StaticController.LoadLevel.LoadScene();
-        EngineLoop.RunSeconds(2);
+        EnterGarageAgain();
         return UnityEngine.Object.FindObjectOfType<LeagueRewardWindow>();
     }
 

@@ -94,9 +94,7 @@ public class PauseLevelUpTests : GameTest
             window.NextStep();
         EngineLoop.RunSeconds(2);
         Assert.False(window.gameObject.activeSelf);
-        StaticData.CurrentScene = "Hungar";
-        StaticController.LoadLevel.LoadScene();
-        EngineLoop.RunSeconds(2);
+        EnterGarageAgain();
         Assert.Null(Object.FindObjectOfType<LevelUpWindow>());
         Assert.Equal((money + 350, crystals, fuel + 12), Purse());
         Assert.Empty(Errors);
