@@ -168,7 +168,7 @@ public static class AchivmentsManager
 
 		public void Check()
 		{
-			if (Incremental && !Completed)
+			if (!Incremental && !Completed)
 				return;
 			TryComplete();
 		}
@@ -248,7 +248,8 @@ public static class AchivmentsManager
 			}
 		}
 
-		for (int i = 0; i < allAchivments.Count; i++)
+		// Backwards, because a completed one leaves the list from its report's callback.
+		for (int i = allAchivments.Count - 1; i >= 0; i--)
 			allAchivments[i].Check();
 
 		currentAchivments = new Dictionary<Achivment.AchivmentType, Achivment>();
@@ -317,11 +318,11 @@ public static class AchivmentsManager
 	}
 
 	/// <summary>
-	/// Runs from the platform's report callback on success.
+	/// Runs from the platform's report callback on success; only a completed achievement leaves the list.
 	/// </summary>
 	static void AchivmentCompleted(Achivment achivment)
 	{
-		if (allAchivments.Contains(achivment))
+		if (achivment.Completed && allAchivments.Contains(achivment))
 			allAchivments.Remove(achivment);
 	}
 }

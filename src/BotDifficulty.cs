@@ -589,6 +589,7 @@ public static class BotDifficulty
         {
 
         }
+        www.Dispose();
     }
 
     /// <summary>

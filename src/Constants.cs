@@ -136,7 +136,7 @@ public class Constants {
 
     public static int LevelToExp(float exp)
     {
-        var allExp = allExpToLevelMass[0];
+        var allExp = AllExpToLevel(0);
         int level = 0;
         while (allExp <= exp)
         {

@@ -96,14 +96,14 @@ public static class CountryFlagsList
                 var param = rows[i].Split('\t');
                 if (param.Length > 1)
                 {
-                    // Ids are lower-cased to match sprite names; a row needs a third column, or
-                    // reading the Russian name throws.
+                    // Ids are lower-cased to match sprite names; a row without a third column
+                    // takes the English name as the Russian one.
                     var id = param[0].ToLower();
                     if (_flags.ContainsKey(id))
                     {
                         var f = _flags[id];
                         f.EnName = param[1];
-                        f.RuName = param[2];
+                        f.RuName = param.Length > 2 ? param[2] : param[1];
                     }
                 }
             }

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Linq;
 using System.Security.Cryptography;
@@ -209,14 +210,22 @@ public static class DataBaseManager
 
             ExecuteSQLCommand(new SQLCommandGetValues(sb.ToString(), delegate(string[] columns, List<string[]> data)
             {
-                if (data == null)
+                if (data == null || data.Count == 0)
                 {
                     if (onGet != null)
                         onGet(null);
                     return;
                 }
                 String saveStr = data[0][0];
-                var saveBytes = Convert.FromBase64String(saveStr);
+                byte[] saveBytes = null;
+                try
+                {
+                    saveBytes = Convert.FromBase64String(saveStr);
+                }
+                catch (Exception e)
+                {
+                    Debug.Log(e);
+                }
                 if (onGet != null)
                     onGet(saveBytes);
             }, false, 10));
@@ -296,7 +305,7 @@ public static class DataBaseManager
                         version = temp;
                 }
 
-                versionChecked = true;
+                versionChecked = VersionToInt(Application.version) >= version;
                 if (onCheckOver != null)
                     onCheckOver();
             }
@@ -358,7 +367,7 @@ public static class DataBaseManager
             if (PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletShot) > 0)
                 accuracy = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletHit) /
                     PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletShot);
-            sb.Append(accuracy.ToString("##0.0##"));
+            sb.Append(accuracy.ToString("##0.0##", CultureInfo.InvariantCulture));
             sb.Append(',');
             sb.Append((int) PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.MoneyGain));
             sb.Append(");");
@@ -687,7 +696,7 @@ public static class DataBaseManager
                     case "kill":
                         Kills = Convert.ToInt32(data[i]); break;
                     case "accu":
-                        Accuracy = Convert.ToSingle(data[i]);break;
+                        Accuracy = Convert.ToSingle(data[i], CultureInfo.InvariantCulture);break;
                     case "moneygain":
                         MoneyGain = Convert.ToInt32(data[i]); break;
                     case "league":

@@ -182,7 +182,6 @@ public static class GameCenterManager
             else
             {
                 autorized = true;
-                AchivmentsManager.Init();
             }
         }
         NextAuthenticateStep();

@@ -30,9 +30,9 @@ class LocalNotification {
 
 		AndroidJavaClass notificationManager = new AndroidJavaClass(fullClassName);
 		
-		// bigIcon must be non-null and readable, since it is always encoded to PNG and sent as
-		// Base64.
-		byte[] bytes = bigIcon.EncodeToPNG();
+		// A given bigIcon must be readable, since it is encoded to PNG and sent as Base64; without
+		// one an empty string is sent.
+		byte[] bytes = bigIcon != null ? bigIcon.EncodeToPNG() : new byte[0];
 		
 		string bigIconString = System.Convert.ToBase64String(bytes);
 		

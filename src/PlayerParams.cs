@@ -32,7 +32,7 @@ public class PlayerParams
         Region = oldData.Region;
         TankID = oldData.TankID;
         League = oldData.League;
-        if(oldData.EquipedCards != null && oldData.EquipedCards.Count < 2)
+        if(oldData.EquipedCards != null && oldData.EquipedCards.Count >= 2)
         {
             EquipedCards = oldData.EquipedCards;
         }

@@ -12,7 +12,7 @@ public class SQLCommandGetValues : SQLCommand
     protected override void RequestHandle(UnityWebRequest request)
     {
         String[] table = request.downloadHandler.text.Split('\n');
-        if (table.Length < 1)
+        if (table.Length < 1 || string.IsNullOrEmpty(table[0]))
         {
             Debug.Log("SQL ERROR: data is empty");
             return;

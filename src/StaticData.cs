@@ -72,6 +72,7 @@ public static class StaticData
         StaticController.Load();
         yield return null;
         Load();
+        AchivmentsManager.Init();
         yield return null;
         InitAd();
         yield return null;

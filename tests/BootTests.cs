@@ -84,6 +84,35 @@ public class BootTests : GameTest
     }
 
     [Fact]
+    public void SavedParamsKeepTheirEquippedCards()
+    {
+        BootToGarage(player: new PlayerParams { Name = "Me", EquipedCards = new List<int> { 3, 4, 5 } });
+        Assert.Equal(new[] { 3, 4, 5 }, StaticData.PlayerParams.EquipedCards);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void AnAppOlderThanTheServersLockVersionSendsNoSave()
+    {
+        string appVersion = Application.version;
+        Application.version = "0.9"; // the server stand-in's lock version is 1.0
+        try
+        {
+            Assert.Equal("Tutorial", Boot());
+            SavePrefs.Save();
+            SavePrefs.SaveToCloud(null, false);
+        }
+        finally
+        {
+            Application.version = appVersion;
+        }
+        long cloudVersion = -1;
+        DataBaseManager.InitDataBase(() => DataBaseManager.GetSaveVersion(v => cloudVersion = v));
+        Assert.Equal(0, cloudVersion);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void TimersRunOnGameOrRealTimeTickWithTheTimeLeftAndStop()
     {
         var ticks = new List<float>();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Dordevel;
@@ -116,6 +117,27 @@ public class LeaderboardTests : GameTest
         Assert.Equal((DayOfWeek.Monday, 3, 0), (reset.DayOfWeek, reset.Hour, reset.Minute));
         var left = reset - SynchronizedTime.Time;
         Assert.EndsWith($"{left.Hours:00}:{left.Minutes:00}:{left.Seconds:00}", top.Timer.text);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void OnADeviceWithADecimalCommaAPlayersAccuracyGoesToTheServerAndComesBack()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+        try
+        {
+            StartGarage();
+            Store("p0", "P0", 100000, "de", accuracy: 0.5f);
+            UnityEngine.Object.FindObjectOfType<HungarTopBar>().Leaderboard();
+            EngineLoop.Run(2);
+            Rows(UnityEngine.Object.FindObjectOfType<LeaderboardWindow>())[0].ShowInfo();
+            Assert.Equal(0.5.ToString("P0"), TextOf(UnityEngine.Object.FindObjectOfType<PlayerInfoPopup>(), "accus"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.Empty(Errors);
     }
 

@@ -22,6 +22,11 @@ public class ReportTests : GameTest
         Assert.Equal(0, (delays[1] - 9 * 600) % 3600);
         Assert.All(delays.Values, d => Assert.False(NotificationsMethod.IsDarkTime(DateTime.Now, TimeSpan.FromSeconds(d))));
         Assert.Equal(11 * 3600, NotificationsMethod.GetNextNotification(new DateTime(2024, 1, 1, 22, 30, 0)));
+
+        NotificationManager.GetInstance().Icon = null; // no big icon: the notifications go without one
+        AndroidJavaClass.Calls.Clear();
+        EngineLoop.SendApplicationMessage("OnApplicationPause", true);
+        Assert.Equal(new object[] { "", "" }, AndroidJavaClass.Calls.Where(c => c.Method == "SendNotification").Select(c => c.Args[5]));
         Assert.Empty(Errors);
     }
 
@@ -39,6 +44,12 @@ public class ReportTests : GameTest
         PlayerPrefs.DeleteAll();
         ResetGameStatics();
         Environment.SetEnvironmentVariable("GAME_DEVICE_ID", "device-" + Guid.NewGuid().ToString("N"));
+        Assert.Equal("Hungar", Boot());
+        Assert.Equal((version, 777f), (SavePrefs.Version, PlayerInfo.Get(PlayerInfo.Param.Money)));
+
+        DataBaseManager.SendSave(new byte[0], version + 1); // a newer cloud save that comes back empty: the local one stays
+        EngineLoop.Reset();
+        ResetGameStatics();
         Assert.Equal("Hungar", Boot());
         Assert.Equal((version, 777f), (SavePrefs.Version, PlayerInfo.Get(PlayerInfo.Param.Money)));
         Assert.Empty(Errors);

@@ -37,6 +37,19 @@ public class SlipTests : GameTest
     }
 
     [Fact]
+    public void BattlesCountedBeforeTheAchievementListLoadsAreReportedThenAndCountingGoesOn()
+    {
+        ((Dictionary<string, double>)Social.Achievements).Clear(); // the sign-in stand-in keeps progress for the whole run
+        SavePrefs.SetFloat("PlayerStats_DeathMatchStart", 1);
+        BootToGarage();
+        Assert.Equal(100, Social.Achievements["achievement_first_battle"]);
+        Assert.Equal(10, Social.Achievements["achievement_10_battles"]);
+        PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.DeathMatchStart, 1);
+        Assert.Equal(20, Social.Achievements["achievement_10_battles"]);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void ADeliveryTakesTheTimeOfTheTankItWasBoughtFor()
     {
         // An armor part for tank 1 (class 1: 300 s) bought 100 s ago while tank 0 (class 0: 60 s) is driven.

@@ -271,11 +271,6 @@ namespace GameServer
         // updateUser('id','name',exp,'region','equip',tank,'tech',gamestart,gamewon,death,kill,accu,moneygain)
         string UpdateUser(List<string> a)
         {
-            if (a.Count == 14) // accuracy written with a decimal comma
-            {
-                a[11] += "." + a[12];
-                a.RemoveAt(12);
-            }
             if (a.Count < 13 || a[0] == "")
                 return null;
             var p = Get(a[0]);
