@@ -36,6 +36,7 @@ public class BulletBase : MonoBehaviour
 	protected float _explosionForce;
     protected bool _sniperShot;
 	protected float _speed = 300f;
+	private Tween _hideTrailCall;
 
 	public virtual void Init(BulletController bulletController)
 	{
@@ -80,7 +81,7 @@ public class BulletBase : MonoBehaviour
 		base.gameObject.SetActive(false);
 		// The trail is hidden after twice its lifetime so it fades out rather than vanishing;
 		// unscaled time keeps this running while paused.
-		DOVirtual.DelayedCall(this.Trail.time * 2f, new TweenCallback(this.HideTrail), true);
+		this._hideTrailCall = DOVirtual.DelayedCall(this.Trail.time * 2f, new TweenCallback(this.HideTrail), true);
 	}
 
     private void HideTrail()
@@ -109,9 +110,10 @@ public class BulletBase : MonoBehaviour
 
 	protected virtual void LaunchInit(Vector3 startPos, float damage, DestroybleObject.Faction senderFaction, float explosionRange, float explosionForce, float speed = 300f, DestroybleObject sender = null, Weapon.WeaponType weaponType = Weapon.WeaponType.None, bool sniperShot = false)
 	{
-		// Clears a pending Hide left by this bullet's earlier flight so it does not cut the new
-		// one short.
+		// Clears a pending Hide and HideTrail left by this bullet's earlier flight so they do not
+		// cut the new one short.
 		CancelInvoke();
+		this._hideTrailCall.Kill();
 	    this.isActive = true;
 		this._sender = sender;
 		this._weaponType = weaponType;

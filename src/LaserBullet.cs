@@ -117,9 +117,9 @@ public class LaserBullet : BulletBase
         // Нет ли препятствия перед стартом
         if (Utils.TCPRaycast(startPos, _velocity, out hit, 50f, 122625))
         {
-            Hit(hit.collider.gameObject.GetComponent<DestroybleObject>(), hit.point);
             if (!Penetrate)
             {
+                Hit(hit.collider.gameObject.GetComponent<DestroybleObject>(), hit.point);
                 return;
             }
         }

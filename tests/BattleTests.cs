@@ -216,4 +216,36 @@ public class BattleTests : GameTest
         Assert.Equal(40 / Bot(0).MaxHealth * 100 + 16 / Bot(1).MaxHealth * 100, DeathmatchStatistics.GetValue(player, Stat.Damage), 1);
         Assert.Empty(Errors);
     }
+
+    [Fact]
+    public void ARocketFiredAgainSoonAfterItsLastHitStillHitsItsTarget()
+    {
+        var player = StartBattle();
+        MapActiveObject near = Bot(0), far = Bot(1);
+        near.transform.position = player.position + player.transform.forward * 20;
+        // Ten rockets on a near tank hit it at once and go back to their pool of ten: the next one is the first again.
+        for (int i = 0; i < 10; i++)
+            BulletController.Launch(BulletController.BulletsType.Rocket, player.center, near.center, 1, player.faction, 0, 0, 300f, player);
+        near.transform.position = player.position + Vector3.up * 500;
+        far.transform.position = player.position + player.transform.forward * 150;
+        float health = far.GetHealth();
+        BulletController.Launch(BulletController.BulletsType.Rocket, player.center, far.center, 10, player.faction, 0, 0, 300f, player);
+        EngineLoop.RunSeconds(1);
+        Assert.Equal(health - 10, far.GetHealth());
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void APenetratingLaserHitsANearTankOnce()
+    {
+        var player = StartBattle();
+        foreach (var laser in StaticController.BulletController.LaserParent.GetComponentsInChildren<LaserBullet>(true))
+            laser.Penetrate = true;
+        var bot = Bot(0);
+        bot.transform.position = player.position + player.transform.forward * 20;
+        float health = bot.GetHealth();
+        BulletController.Launch(BulletController.BulletsType.Laser, player.center, bot, 10, player.faction, 0, 0, 300f, player);
+        Assert.Equal(health - 10, bot.GetHealth());
+        Assert.Empty(Errors);
+    }
 }
