@@ -22,7 +22,9 @@ public class Tree : DestroybleObject
     public override void Init()
     {
         _active = true;
-        // A rigidbody left from a previous fall is removed so the reset tree is static again.
+        // A rigidbody left from a previous fall is removed, and its pending Hide cancelled, so the
+        // reset tree is static and shown again.
+        CancelInvoke("Hide");
         if (_rigidbody != null)
         {
             Destroy(_rigidbody);

@@ -77,6 +77,20 @@ public class MapObjectTests : GameTest
     }
 
     [Fact]
+    public void ATreeStoodUpAgainByARetryStaysStanding()
+    {
+        var player = StartInTown();
+        var pine = Get<Tree>("Pine");
+        pine.Hit(2, pine.transform.position, Vector3.right, player);
+        EngineLoop.RunSeconds(1);
+        WorldController.FightUi.Pause();
+        Object.FindObjectOfType<PauseWindow>().Retry();
+        EngineLoop.RunSeconds(5);
+        Assert.True(pine.isActive && pine.gameObject.activeSelf);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void AVehicleDrivesItsRouteChasesAndShootsThePlayerAndARamFinishesIt()
     {
         var player = StartInTown();
