@@ -51,7 +51,7 @@ public class HungarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             }
         }
         // Distance and base offset are captured before the first move so collision scaling is
-        // relative to the scene-authored placement.
+        // relative to the scene-authored placement; each move then carries both to its offset.
         _cameraDistance = (RotatePoint.position - CameraTransform.position).magnitude;
         _cameraBasePosition = CameraTransform.localPosition;
         StaticController.Camera.gameObject.SetActive(false);
@@ -215,7 +215,7 @@ public class HungarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             {
                 _movePositionSequence = DOTween.Sequence();
                 _movePositionSequence
-                    .Append(DOTween.To(() => { return _cameraBasePosition; }, x => { _cameraBasePosition = x; }, CameraPositions[i].CameraPosition, 1f))
+                    .Append(DOTween.To(() => { return _cameraBasePosition; }, x => { _cameraBasePosition = x; _cameraDistance = x.magnitude; }, CameraPositions[i].CameraPosition, 1f))
                     .Join(CameraTransform.DOLocalRotate(CameraPositions[i].CameraRotation, 1f))
                     .Join(RotatePoint.DOLocalMove(CameraPositions[i].PointPosition, 1f))
                     .Join(RotatePoint.DOLocalRotate(CameraPositions[i].PointRotation, 1f));

@@ -135,4 +135,25 @@ public class UpgradeTests : GameTest
         Assert.NotNull(StaticData.TechnologyDelivery);
         Assert.Empty(Errors);
     }
+
+    [Fact]
+    public void TheCameraMovedToAPartsViewStopsShortOfAWallOnItsLongerWay()
+    {
+        var window = OpenUpgrades(1);
+        // The garage's camera rig as its scene holds it: the camera 10 behind its turning point, the armor's view 20.
+        var rig = new GameObject("CameraRig").AddComponent<HungarCamera>();
+        rig.transform.position = new Vector3(0, 0, 1000);
+        rig.CameraTransform.parent = rig.RotatePoint;
+        rig.CameraTransform.localPosition = new Vector3(0, 0, -10);
+        rig.CameraPositions = new[] { HungarCamera.CameraPositionType.Center, HungarCamera.CameraPositionType.Armor }
+            .Select((type, i) => new HungarCamera.CameraPositionParams { Type = type, CameraPosition = new Vector3(0, 0, -10 - 10 * i), LockRotation = true }).ToArray();
+        var wall = new GameObject("Wall").AddComponent<BoxCollider>();
+        wall.size = new Vector3(10, 10, 1);
+        wall.transform.position = new Vector3(0, 0, 985);
+        EngineLoop.Run(1);
+        Row(window, Technology.Type.Armor).Click();
+        EngineLoop.RunSeconds(3);
+        Assert.InRange(rig.CameraTransform.position.z, 985.5f, 990);
+        Assert.Empty(Errors);
+    }
 }
