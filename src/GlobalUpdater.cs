@@ -128,7 +128,11 @@ public class GlobalUpdater : MonoBehaviour
             {
                 try
                 {
-                    item.Actions[a]();
+                    UpdateAction action = item.Actions[a];
+                    action();
+                    // An action that removed itself (or one before it) shifted the next one into its place.
+                    if (a >= item.Actions.Count || item.Actions[a] != action)
+                        a--;
                 }
                 catch (ActionDisableExeption)
                 {

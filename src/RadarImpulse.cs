@@ -94,7 +94,9 @@ public class RadarImpulse : Explosion {
 			_fadeColor, 0.5f));
 		_colorSequence.Play();
 		isActive = true;
-		// A time of -1 keeps the impulse up until Hide is called or its target goes inactive.
+		// A new Show replaces a pending Hide from an earlier Show. A time of -1 keeps the impulse up
+		// until Hide is called or its target goes inactive.
+		CancelInvoke("Hide");
 		if (time != -1f) {
 			Invoke("Hide", time);
 		}
