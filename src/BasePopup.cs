@@ -92,7 +92,7 @@ public class BasePopup : MonoBehaviour, IElementAnimator
 
 				for (int i = 0; i < clips.Length; ++i)
 				{
-					if (clips[i].clip.name == HideAnimationName)
+					if (clips[i].clip.name == ShowAnimationName)
 					{
 						animationTime = clips[i].clip.length;
 						break;

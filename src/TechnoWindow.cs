@@ -126,9 +126,11 @@ public class TechnoWindow : AbstractScreen
     public void RefreshListElements()
     {
         int i = 0;
+        bool tutorial = HungarTutorial.isActive && HungarTutorial.State == HungarTutorial.TutorialState.TechnoWindow;
         for (int j = 0; j < TechnologiesList.Instance.Technologies.Length; j++)
         {
-            elements[i].Show(TechnologiesList.Instance.Technologies[j], StaticData.Technologies[StaticData.PlayerParams.TankID][j]);
+            elements[i].Show(TechnologiesList.Instance.Technologies[j], StaticData.Technologies[StaticData.PlayerParams.TankID][j],
+                !tutorial || TechnologiesList.Instance.Technologies[j].TechnoType == Technology.Type.Tower);
             i++;
         }
         while (i < elements.Length)

@@ -81,6 +81,7 @@ public class TutorialTests : GameTest
         var window = Assert.IsType<TechnoWindow>(ScreenController.GetCurrentScreen());
         Assert.Equal((false, true), (overlays.Hand.gameObject.activeSelf, overlays.LineWave.activeSelf));
         var rows = window.GetComponentsInChildren<TechnoListElement>();
+        EngineLoop.RunSeconds(1); // the screen redraws its rows twice a second
         Assert.Equal(new[] { Technology.Type.Tower }, rows.Where(r => r.Interactable).Select(r => r.Technology.TechnoType));
         window.TechnoInfo.Buy();
         window.TechnoInfo.ArriveNow();

@@ -72,6 +72,9 @@ public class UpgradeTests : GameTest
         var popup = window.EquipedPopup;
         Assert.True(popup.gameObject.activeSelf);
         Assert.Equal("LEVEL 1", popup.LevelText.text);
+        // The stat climbs once the popup's fade (0.4 s) and its show clip (1 s) have played.
+        EngineLoop.RunSeconds(1.2f);
+        Assert.False(popup.UpArrow.gameObject.activeSelf);
         EngineLoop.RunSeconds(3);
         Assert.Equal("367", popup.StatValue.text);
         Assert.Empty(Errors);
