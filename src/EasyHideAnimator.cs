@@ -5,6 +5,7 @@ public class EasyHideAnimator : MonoBehaviour, IElementAnimator
 {
     private CanvasGroup canvasGroup;
     private int hideDirection;
+    private Action hideCallback;
     public float ShowTime = 0.3f, HideTime = 0.3f;
     void Awake()
     {
@@ -30,6 +31,7 @@ public class EasyHideAnimator : MonoBehaviour, IElementAnimator
     public void Hide(Action onHideCallback)
     {
         hideDirection = -1;
+        hideCallback = onHideCallback;
     }
     public void InstantShow()
     {
@@ -68,6 +70,8 @@ public class EasyHideAnimator : MonoBehaviour, IElementAnimator
                 hideDirection = 0;
                 if (OnHide != null)
                     OnHide();
+                if (hideCallback != null)
+                    hideCallback();
             }
         }
     }

@@ -38,8 +38,11 @@ public class InfoWindow : MonoBehaviour
     private void Awake()
     {
         // Awake runs when the object wakes up; Hide here starts the window fading out before any
-        // Show.
+        // Show, so the canvas group is added first.
         _instantiate = this;
+
+        if (_canvasGroup == null)
+            _canvasGroup = gameObject.AddComponent<CanvasGroup>();
 
         Hide();
     }

@@ -22,9 +22,9 @@ public class MoneyMoveToAnimation : MonoBehaviour
 
 	private void Awake()
 	{
-		// Awake sets the instance but not _imageIterator, which only GenerateWindow creates when
-		// it instantiates the prefab.
+		// Awake sets the instance and its iterator, so an object already in the scene works too.
 		_instantiate = this;
+		_imageIterator = new ListIterator<Image>(Images);
 	}
 
 	public static void MoveToStatic(PlayerInfo.Param itemType, Vector3 from, Vector3 to, System.Action onComplete = null)
@@ -192,11 +192,10 @@ public class MoneyMoveToAnimation : MonoBehaviour
 			movingElements.Add(explosionImage);
 		}
 
-		// onComplete is never called for the burst.
-		StartCoroutine(ExplosionCoroutine(movingElements));
+		StartCoroutine(ExplosionCoroutine(movingElements, onComplete));
 	}
 
-	private IEnumerator ExplosionCoroutine(List<ExplosionImage> movingElements)
+	private IEnumerator ExplosionCoroutine(List<ExplosionImage> movingElements, System.Action onComplete)
 	{
 		WaitForEndOfFrame delay = new WaitForEndOfFrame();
 		bool active = true;
@@ -214,6 +213,8 @@ public class MoneyMoveToAnimation : MonoBehaviour
 					active = true;
 			}
 		}
+		if (onComplete != null)
+			onComplete();
 	}
 
 	private void OnDestroy()

@@ -158,4 +158,25 @@ public class ShopTests : GameTest
         Assert.Equal(Localizator.s("full_tank"), window.TimerText.text);
         Assert.Empty(Errors);
     }
+
+    [Fact]
+    public void ACoinBurstAndAnInfoCardAlreadyInTheSceneShowAndAFadeOutCallsBackWhenDone()
+    {
+        StartInGarage();
+        var burst = Object.Instantiate(Resources.Load("Prefab/MoneyMoveToAnimation") as GameObject).GetComponent<MoneyMoveToAnimation>();
+        var info = new GameObject("InfoWindow").AddComponent<InfoWindow>();
+        var counter = Object.FindObjectsOfType<HungarUpperIndicator>().First(c => c.Type == PlayerInfo.Param.Money);
+        MoneyGainWindow.ShowStatic(PlayerInfo.Param.Money, 100, null, counter, 250);
+        InfoWindow.ShowGoldStatic();
+        EngineLoop.RunSeconds(6);
+        Assert.Equal((true, 1f), (info.isActive, info.GetComponent<CanvasGroup>().alpha));
+        // Each coin of the burst hides as it reaches the counter.
+        Assert.All(burst.Images, i => Assert.False(i.gameObject.activeSelf));
+
+        bool faded = false;
+        new GameObject("Element").AddComponent<EasyHideAnimator>().Hide(() => faded = true);
+        EngineLoop.RunSeconds(1);
+        Assert.True(faded);
+        Assert.Empty(Errors);
+    }
 }
