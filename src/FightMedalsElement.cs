@@ -77,6 +77,7 @@ public class FightMedalsElement : MonoBehaviour
         _myTransform.localScale = vector;
 
         _rectSize.x = _showWidth * scale;
+        _myTransform.sizeDelta = _rectSize;
 
         FightMedals.NeedUpdate = true;
     }
@@ -87,12 +88,11 @@ public class FightMedalsElement : MonoBehaviour
             _showSequence.Kill(false);
 
         gameObject.SetActive(false);
+        // Set before MedalReady, which may reshow this element and set it true again.
+        isActive = false;
 
         // Hide also runs from Init, so _medalController must be set first; calling it may start
         // the next queued medal on this same element.
         _medalController.MedalReady(this);
-        // Runs after MedalReady, so if MedalReady just reshowed this element it ends up false
-        // while the element is visible.
-        isActive = false;
     }
 }

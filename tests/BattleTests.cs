@@ -199,6 +199,24 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void AMedalsWidthGrowsWithItsScaleAndAQueuedMedalKeepsItsElementActive()
+    {
+        var player = StartBattle(1);
+        for (int i = 0; i < 3; i++)
+            Kill(Bot(i), player);
+        // Five medals on three elements: two wait in the queue.
+        var medals = Object.FindObjectOfType<FightMedals>().Medals;
+        EngineLoop.RunSeconds(0.1f);
+        var rect = medals[1].GetComponent<RectTransform>();
+        Assert.InRange(rect.localScale.x, 0.1f, 0.9f);
+        Assert.Equal(100 * rect.localScale.x, rect.sizeDelta.x, 3);
+        EngineLoop.RunSeconds(3);
+        Assert.All(medals, m => Assert.Equal(m.gameObject.activeSelf, m.isActive));
+        Assert.Contains(medals, m => m.isActive);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void ExplosionDamageFallsOffWithDistanceAndSparesTheSameSide()
     {
         var player = StartBattle(1);
