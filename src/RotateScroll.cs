@@ -120,7 +120,7 @@ public class RotateScroll : MonoBehaviour, IDragHandler
 
     Vector3 _rotateDirectionKoef;
 
-    void Init()
+    bool Init()
 	{
 		if( ScrollElementsParent == null ) {
 			ScrollElementsParent = transform;
@@ -133,10 +133,13 @@ public class RotateScroll : MonoBehaviour, IDragHandler
 			elements[i].Init( this );
 			_elements.Add( elements[i].transform );
 		}
+		// Without elements there is nothing to place or move, so Update stops until a refresh finds some.
+		enabled = _elements.Count > 0;
 		if(_elements.Count == 0){
 			Debug.LogError( gameObject.name + ".RotateScroll: No active elements");
-			return;
+			return false;
 		}
+		return true;
 	}
 
 	
@@ -161,7 +164,7 @@ public class RotateScroll : MonoBehaviour, IDragHandler
 
 	public void RefreshElements(int defaultElement = 0 )
     {
-        Init();
+        if (!Init()) return;
         // The default index is clamped into range, so -3 gives 0 and 10 of 4 elements gives 3.
         if ( defaultElement < 0 ) {
 			_defaultElement = 0;
@@ -174,7 +177,7 @@ public class RotateScroll : MonoBehaviour, IDragHandler
 	}
 
 	public void RefreshElements( Transform target ) {
-		Init();
+		if (!Init()) return;
 		_defaultElement = 0;
 		// A target that is not found leaves the first element as the default.
 		for(int i = 0; i < _elements.Count;i++) {
@@ -244,10 +247,10 @@ public class RotateScroll : MonoBehaviour, IDragHandler
 
 		// When the first or last element is dragged past the center, a spring pulls it back,
 		// growing with the overshoot over BaseDistance / 20.
-		if( distanceList[0].Value == 0 && distanceList[0].SecondValue > BasePosition.x ) {
-			toCenterAcceleration = Acceleration * ( BasePosition.x - distanceList[0].SecondValue ) / (BaseDistance / 20);
-		} else if( distanceList[0].Value == (_elements.Count - 1) && distanceList[0].SecondValue < BasePosition.x ) {
-			toCenterAcceleration = Acceleration * ( BasePosition.x - distanceList[0].SecondValue)  / (BaseDistance / 20);
+		if( distanceList[0].Value == 0 && distanceList[0].SecondValue > 0 ) {
+			toCenterAcceleration = Acceleration * ( -distanceList[0].SecondValue ) / (BaseDistance / 20);
+		} else if( distanceList[0].Value == (_elements.Count - 1) && distanceList[0].SecondValue < 0 ) {
+			toCenterAcceleration = Acceleration * ( -distanceList[0].SecondValue)  / (BaseDistance / 20);
         }
 
         if ( _isUse ) {
@@ -266,7 +269,7 @@ public class RotateScroll : MonoBehaviour, IDragHandler
             {
                 if (distanceList[i].Value == _currentElement)
                 {
-                    toTargetAcceleration = (BasePosition.x - distanceList[i].SecondValue);
+                    toTargetAcceleration = -distanceList[i].SecondValue;
                     break;
                 }
             }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class CoreRulesTests : GameTest
@@ -49,5 +50,32 @@ public class CoreRulesTests : GameTest
         Assert.InRange(frames, 89, 92);
         Assert.InRange(tenths, 28, 31);
         Assert.Equal(2, seconds);
+    }
+
+    [Fact]
+    public void ACarouselCentresItsChosenCardAndPullsBackADraggedFirstCardOnItsBasePositionAndOneWithoutCardsSaysSo()
+    {
+        new GameObject("Empty").AddComponent<RotateScroll>();
+        EngineLoop.Run(3);
+        Assert.Equal(new[] { "Empty.RotateScroll: No active elements" }, Errors);
+
+        var root = new GameObject("Carousel");
+        for (int i = 0; i < 3; i++)
+            new GameObject("Card" + i).AddComponent<RotateScrollElement>().transform.SetParent(root.transform, false);
+        root.SetActive(false);
+        var scroll = root.AddComponent<RotateScroll>();
+        (scroll.ScrollElementsParent, scroll.BasePosition) = (root.transform, new Vector3(100, 0, 0));
+        root.SetActive(true);
+        var first = scroll.CurrentElementTransform;
+        // The first card held 20 right of its place is pulled back while the pointer stays down.
+        scroll.OnPointerDown(null);
+        scroll.OnDrag(new PointerEventData(null) { delta = new Vector2(60, 0) });
+        EngineLoop.RunSeconds(10);
+        Assert.InRange(first.localPosition.x, 98, 102);
+        scroll.OnPointerUp(null);
+        scroll.Next();
+        EngineLoop.RunSeconds(10);
+        Assert.InRange(scroll.CurrentElementTransform.localPosition.x, 98, 102);
+        Assert.Single(Errors);
     }
 }
