@@ -50,7 +50,7 @@ public class FollowText : MonoBehaviour
     {
         if (textRT == null)
             Start();
-        if (textRT.rect.width == 0)
+        if (textRT == null || textRT.rect.width == 0)
             return;
         m_TextWidth = text.preferredWidth;
         if (side == Side.Right)
@@ -79,7 +79,7 @@ public class FollowText : MonoBehaviour
             }
             if (text.alignment == TextAnchor.UpperLeft || text.alignment == TextAnchor.MiddleLeft || text.alignment == TextAnchor.LowerLeft)
             {
-                RT.anchoredPosition = new Vector2(spacing + textRT.anchoredPosition.x, RT.anchoredPosition.y);
+                RT.anchoredPosition = new Vector2(-spacing + textRT.anchoredPosition.x, RT.anchoredPosition.y);
             }
             else if (text.alignment == TextAnchor.UpperRight || text.alignment == TextAnchor.MiddleRight || text.alignment == TextAnchor.LowerRight)
             {

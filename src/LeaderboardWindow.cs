@@ -331,7 +331,8 @@ public class LeaderboardWindow : AbstractScreen
                             localTop = localTop.OrderBy(x => x.Place).ToList();// упорядочить по месту 
                             // The region of the first row stands for the whole local list and is
                             // compared with the player's region next time.
-                            localTopRegion = localTop[0].PlayerParams.Region;// регион локального топа по первому игроку 
+                            if (localTop.Count > 0)
+                                localTopRegion = localTop[0].PlayerParams.Region;// регион локального топа по первому игроку 
                         }
                         // An empty response leaves localTop empty, so the redraw requests again.
                         needRefresh = true;// обновить

@@ -96,8 +96,8 @@ public class PlayerInfoPopup : MonoBehaviour
 		fights.text = playerSnapshot.GameStart.ToString("F0");
 		wins.text = playerSnapshot.GameWon.ToString("F0");
 		accus.text = playerSnapshot.Accuracy.ToString("P0");
-		// Zero deaths gives infinity or NaN here, unlike the guarded version in PlayerInfoWindow.
-		effecs.text = ((float)playerSnapshot.Kills / playerSnapshot.Deaths).ToString("F1");
+		// Zero deaths shows "0.0", as in PlayerInfoWindow.
+		effecs.text = playerSnapshot.Deaths > 0 ? ((float)playerSnapshot.Kills / playerSnapshot.Deaths).ToString("F1") : "0.0";
 
 		TankParams tank = TankParamsList.GetTank(playerSnapshot.PlayerParams.TankID);
 		tankIcon.sprite = tank.Icon;
