@@ -120,7 +120,7 @@ public class RotateScroll : MonoBehaviour, IDragHandler
 
     Vector3 _rotateDirectionKoef;
 
-    bool Init()
+    void Init()
 	{
 		if( ScrollElementsParent == null ) {
 			ScrollElementsParent = transform;
@@ -133,13 +133,10 @@ public class RotateScroll : MonoBehaviour, IDragHandler
 			elements[i].Init( this );
 			_elements.Add( elements[i].transform );
 		}
-		// Without elements there is nothing to place or move, so Update stops until a refresh finds some.
-		enabled = _elements.Count > 0;
 		if(_elements.Count == 0){
 			Debug.LogError( gameObject.name + ".RotateScroll: No active elements");
-			return false;
+			return;
 		}
-		return true;
 	}
 
 	
@@ -164,7 +161,8 @@ public class RotateScroll : MonoBehaviour, IDragHandler
 
 	public void RefreshElements(int defaultElement = 0 )
     {
-        if (!Init()) return;
+        Init();
+        if (_elements.Count == 0) return;
         // The default index is clamped into range, so -3 gives 0 and 10 of 4 elements gives 3.
         if ( defaultElement < 0 ) {
 			_defaultElement = 0;
@@ -177,7 +175,8 @@ public class RotateScroll : MonoBehaviour, IDragHandler
 	}
 
 	public void RefreshElements( Transform target ) {
-		if (!Init()) return;
+		Init();
+		if (_elements.Count == 0) return;
 		_defaultElement = 0;
 		// A target that is not found leaves the first element as the default.
 		for(int i = 0; i < _elements.Count;i++) {
@@ -243,6 +242,8 @@ public class RotateScroll : MonoBehaviour, IDragHandler
 
 	void Update()
 	{
+		// Without elements there is nothing to place or move.
+		if (_elements.Count == 0) return;
 		float toCenterAcceleration = 0;
 
 		// When the first or last element is dragged past the center, a spring pulls it back,
