@@ -162,7 +162,7 @@ public class Constants {
             }
             else if (i == 3)
             {
-                expToLevelMass[i] = RAM_DAMAGE_KOEF;
+                expToLevelMass[i] = 3000;
             } else
             {
                 expToLevelMass[i] = expToLevelMass[i - 1] + 1000 * koef;

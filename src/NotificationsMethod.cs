@@ -18,11 +18,11 @@ public static class NotificationsMethod
     }
 
     public static void SendFuelNotification(Texture2D icon) {
-        if (PlayerInfo.Get(PlayerInfo.Param.Fuel) < 12)
+        if (PlayerInfo.Get(PlayerInfo.Param.Fuel) < Constants.MAX_FUEL)
         {
             // Each missing fuel unit refills in 600 seconds, so fuel 9 of 12 gives 3 * 600 = 1800
             // seconds.
-            double temp = (12 - PlayerInfo.Get(PlayerInfo.Param.Fuel) ) * 600;
+            double temp = (Constants.MAX_FUEL - PlayerInfo.Get(PlayerInfo.Param.Fuel) ) * Constants.FUEL_TIME;
 
             DateTime date = DateTime.Now;
             // The delay is pushed past night hours, so a refill at 23:00 fires at 09:00 the next
