@@ -27,7 +27,7 @@ public class AutoTargetController : MonoBehaviour
         {
             var mapObj = default(MapActiveObject);
             var hit = default(RaycastHit);
-            if (Physics.Raycast(_playerTargetting.position, _playerTargetting.forward, out hit, 1000f, 18433))
+            if (Physics.Raycast(_playerTargetting.position, _playerTargetting.forward, out hit, Constants.RAYCAST_MAX_DISTANCE, Constants.CAMERA_HIT_LAYER_MASK))
             {
                 mapObj = GetTarget(hit.collider);
             }
@@ -182,7 +182,7 @@ public class AutoTargetController : MonoBehaviour
             {
                 RaycastHit hInfo;
                 if (Physics.Raycast(targetingTransform.position,
-                    playerTargets[i].center - targetingTransform.position, out hInfo, 1000f, 18433))
+                    playerTargets[i].center - targetingTransform.position, out hInfo, Constants.RAYCAST_MAX_DISTANCE, Constants.CAMERA_HIT_LAYER_MASK))
                 {
                     if (playerTargets[i].HasCollider(hInfo.collider))
                     {
@@ -236,7 +236,7 @@ public class AutoTargetController : MonoBehaviour
     {
         var mapObj = default(MapActiveObject);
         var hit = default(RaycastHit);
-        if (Physics.Raycast(transform.position, transform.forward, out hit, 1000f, 18433))
+        if (Physics.Raycast(transform.position, transform.forward, out hit, Constants.RAYCAST_MAX_DISTANCE, Constants.CAMERA_HIT_LAYER_MASK))
         {
             mapObj = GetTarget(hit.collider, faction);
         }

@@ -106,7 +106,7 @@ public abstract class DestroybleObject : MonoBehaviour
     {
         // Layer 18 holds world borders; a damage border deals damage large enough to destroy
         // anything.
-        if (collider.gameObject.layer == 18)
+        if (collider.gameObject.layer == Constants.WORLD_BORDER)
         {
             WorldBorder border = collider.GetComponent<WorldBorder>();
             if (border != null && border.Type == WorldBorder.BorderType.Damage)
@@ -116,7 +116,7 @@ public abstract class DestroybleObject : MonoBehaviour
             return;
         }
         // Layer 13 holds waypoint triggers; entering and leaving are both reported.
-        if (collider.gameObject.layer == 13)
+        if (collider.gameObject.layer == Constants.MISSION_LAYER)
         {
             GameController.ObjectInWaypoint(this, collider, true);
             return;
@@ -125,7 +125,7 @@ public abstract class DestroybleObject : MonoBehaviour
 
     protected virtual void OnTriggerExit(Collider collider)
     {
-        if (collider.gameObject.layer == 13)
+        if (collider.gameObject.layer == Constants.MISSION_LAYER)
         {
             GameController.ObjectInWaypoint(this, collider, false);
             return;

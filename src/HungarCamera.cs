@@ -162,7 +162,7 @@ public class HungarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
     private void CollisionCheck()
     {
         RaycastHit hit;
-        if (Physics.SphereCast(RotatePoint.position, CameraSize, CameraTransform.position - RotatePoint.position, out hit, _cameraDistance, 18433))
+        if (Physics.SphereCast(RotatePoint.position, CameraSize, CameraTransform.position - RotatePoint.position, out hit, _cameraDistance, Constants.CAMERA_HIT_LAYER_MASK))
         {
             // The camera is pulled in along its base offset to just before the hit, never closer
             // than MinDistance less half CameraSize; e.g. distance 5, hit 3, size 0.2 scales the

@@ -80,8 +80,8 @@ public class ShootingEnemy : MonoBehaviour
 			if (direction.magnitude < AttackRadius)
 			{
 				RaycastHit hit;
-				if (Physics.Raycast(_myMapActiveObject.center, direction, out hit, AttackRadius, 18689)
-					|| Physics.Raycast(_myMapActiveObject.center + direction.normalized * 5f, direction, out hit, AttackRadius, 18689) /*Перестраховка*/)
+				if (Physics.Raycast(_myMapActiveObject.center, direction, out hit, AttackRadius, Constants.TARGET_LAYER_MASK)
+					|| Physics.Raycast(_myMapActiveObject.center + direction.normalized * 5f, direction, out hit, AttackRadius, Constants.TARGET_LAYER_MASK) /*Перестраховка*/)
 				{
 					// Counts only when the ray hits the target's own collider, keeping the closest
 					// such hit.

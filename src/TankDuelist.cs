@@ -472,17 +472,17 @@ public class TankDuelist : MonoBehaviour,  IVehicleControl
         if (diff.magnitude < SeekDistance)
         {
             //front
-            if (Physics.Raycast(_tankController.center, diff, out raycastHit, SeekDistance, 18689))
+            if (Physics.Raycast(_tankController.center, diff, out raycastHit, SeekDistance, Constants.TARGET_LAYER_MASK))
             {
                 if (target.HasCollider(raycastHit.collider))
                     return true;
             }
-            if (Physics.Raycast(_tankController.center + diff.normalized * 10f, diff, out raycastHit, SeekDistance, 18689))
+            if (Physics.Raycast(_tankController.center + diff.normalized * 10f, diff, out raycastHit, SeekDistance, Constants.TARGET_LAYER_MASK))
             {
                 if (target.HasCollider(raycastHit.collider))
                     return true;
             }
-            if (Physics.Raycast(_tankController.TargettingTransform.position, target.center - _tankController.TargettingTransform.position, out raycastHit, SeekDistance, 18689))
+            if (Physics.Raycast(_tankController.TargettingTransform.position, target.center - _tankController.TargettingTransform.position, out raycastHit, SeekDistance, Constants.TARGET_LAYER_MASK))
             {
                 if (target.HasCollider(raycastHit.collider))
                     return true;
