@@ -11,11 +11,6 @@ public class AdsRewardCrutch : MonoBehaviour
 	bool actionCompleted;
 	bool resultGained;
 
-	public AdsRewardCrutch()
-	{
-		return;
-	}
-
 	public static AdsRewardCrutch CreateAdsRewardCrutch(Action successCallBack)
 	{
 		GameObject go = new GameObject("AdsRewardCrutch");

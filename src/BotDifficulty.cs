@@ -174,7 +174,7 @@ public static class BotDifficulty
 
         for (int i = 0; i < matchesHistory.Count; i++)
         {
-            avg += (float)matchesHistory[i].Key / (float)(matchesHistory[i].Value != 0 ? matchesHistory[i].Value : 1);
+            avg += (float)matchesHistory[i].Key / (matchesHistory[i].Value != 0 ? matchesHistory[i].Value : 1);
         }
 
         avg /= matchesHistory.Count;
@@ -450,7 +450,7 @@ public static class BotDifficulty
 
         // Extra aggressive bots scale with kill/death: count * ratio / 2.5, capped by the bots
         // still unassigned.
-        int agrCount = (int)((float)count * GetKillToDeath() / 2.5f);
+        int agrCount = (int)(count * GetKillToDeath() / 2.5f);
               
         if (agrCount > otherIDs.Count)
         {

@@ -267,7 +267,7 @@ public static class DataBaseManager
 
     public static int GetHexVal(char hex)
     {
-        int val = (int)hex;
+        int val = hex;
         return val - (val < 58 ? 48 : 87);
     }
 
@@ -686,7 +686,7 @@ public static class DataBaseManager
                             PlayerParams.TankID = 0;
                         break;
                     case "tech":
-                        Technologies = StringToMass((string)data[i]); break;
+                        Technologies = StringToMass(data[i]); break;
                     case "gamestart":
                         GameStart = Convert.ToInt32(data[i]); break;
                     case "gamewon":

@@ -11,9 +11,9 @@ public class DownloadRemoteParams : MonoBehaviour
     {
         BotDifficulty.Init();
 
-        var tank = TankParamsList.GetTank(0);
+        _ = TankParamsList.GetTank(0);
 
-        string name = TechnologiesList.Instance.Technologies[0].Name;
+        _ = TechnologiesList.Instance.Technologies[0].Name;
 
         Debug.Log("downloaded");
     }

@@ -18,7 +18,7 @@ public class LeagueList : ScriptableObject
     public static void Init()
     {
         if (_instance != null) return;
-        _instance = Resources.Load<LeagueList>("LeagueList") as LeagueList;
+        _instance = Resources.Load<LeagueList>("LeagueList");
 
         leaguesDictionary = new Dictionary<int, LeagueInfo>();
         for (int i = 0; i < _instance.Leagues.Length; i++)

@@ -20,7 +20,7 @@ public class LevelUpRewardsList : ScriptableObject
     {
         if (_current != null) return;
 
-        _current = Resources.Load<LevelUpRewardsList>("LevelUpRewardsList") as LevelUpRewardsList;
+        _current = Resources.Load<LevelUpRewardsList>("LevelUpRewardsList");
     }
 
     /// <summary>

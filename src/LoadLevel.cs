@@ -35,8 +35,6 @@ public class LoadLevel : MonoBehaviour
 
         StaticController.ReturnCamera();
 
-        var scene = SceneManager.GetActiveScene();
-
         _lastTime = Time.realtimeSinceStartup;
         StartCoroutine(LoadCoroutine());
     }

@@ -80,9 +80,7 @@ public static class NotificationsMethod
     /// </summary>
     public static bool IsDarkTime(DateTime current, TimeSpan time) {
         int hour = (current + time).Hour;
-        bool ret = hour >= 21 || hour < 9;
-
-        return ret;
+        return hour >= 21 || hour < 9;
     }
 
     public static long GetSecondNextNotification(DateTime current)
@@ -93,7 +91,7 @@ public static class NotificationsMethod
         {
             if (!IsDarkTime(current, new TimeSpan(i, 0, 0)))
             {
-                return (i) * 3600;
+                return i * 3600;
             }
         }
         return 0;
@@ -106,7 +104,7 @@ public static class NotificationsMethod
     public static long GetNextNotification(DateTime current) {
         for(int i=0; i<=24; i++){
             if (!IsDarkTime(current, new TimeSpan(i, 0, 0))) {
-                return (i) * 3600;
+                return i * 3600;
             }
         }
         return 0;

@@ -27,9 +27,9 @@ public static class PlayerInfo
         _values = new Dictionary<Param, SFloat>();
         // Relies on the enum values running 0, 1, 2 and on with no gaps; a value with no saved key
         // loads as 0.
-        for (int i = 0; i < PlayerInfo.Param.GetNames(typeof(PlayerInfo.Param)).Length; i++)
+        for (int i = 0; i < System.Enum.GetNames(typeof(Param)).Length; i++)
         {
-            _values.Add((PlayerInfo.Param)(i), new SFloat( SavePrefs.GetFloat("PlayerInfo_" + (PlayerInfo.Param)(i), 0f, true)));
+            _values.Add((Param)i, new SFloat( SavePrefs.GetFloat("PlayerInfo_" + (Param)i, 0f, true)));
         }
         
 

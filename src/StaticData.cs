@@ -197,7 +197,8 @@ public static class StaticData
 
         SavePrefs.Set("BoughtTanks", BoughtTanks);
 
-        var _pt = PremiumTime;
+        // Reading PremiumTime brings PremiumExpires and PremiumLeft up to date before they are saved.
+        _ = PremiumTime;
         SavePrefs.Set("PremiumExpires", PremiumExpires.Ticks);
         SavePrefs.SetFloat("PremiumLeft", PremiumLeft);
 
