@@ -69,15 +69,15 @@ public static class FightMedalsCounter
 
 			// Only the local player sees medal icons, but every tank, bots included, gets the
 			// score.
-			if(currentPlayer)	FightMedals.Show(FightMedals.MedalType.Experience, 30.0f.ToString("F0"));
-			DeathmatchStatistics.AddValue(sender, DeathmatchStatistics.StatParamType.Score, 30.0f);
+			if(currentPlayer)	FightMedals.Show(FightMedals.MedalType.Experience, Constants.SCORE_BY_KILL.ToString("F0"));
+			DeathmatchStatistics.AddValue(sender, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_KILL);
 
 			// Revenge pays once per death, because KilledBy is reset here and only set again when
 			// this tank is killed.
 			if(target != null && target == stats.KilledBy)
 			{
-				if(currentPlayer)	FightMedals.Show(FightMedals.MedalType.Revenge, 10.0f.ToString("F0"));
-				DeathmatchStatistics.AddValue(sender, DeathmatchStatistics.StatParamType.Score, 10.0f);
+				if(currentPlayer)	FightMedals.Show(FightMedals.MedalType.Revenge, Constants.SCORE_BY_REVENGE.ToString("F0"));
+				DeathmatchStatistics.AddValue(sender, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_REVENGE);
 				stats.KilledBy = null;
 			}
 
@@ -92,12 +92,12 @@ public static class FightMedalsCounter
 				switch(stats.Kills)
 				{
 					case 2:	
-						if(currentPlayer)	FightMedals.Show(FightMedals.MedalType.DoubleKill, 20.0f.ToString("F0"));
-						DeathmatchStatistics.AddValue(sender, DeathmatchStatistics.StatParamType.Score, 20.0f);
+						if(currentPlayer)	FightMedals.Show(FightMedals.MedalType.DoubleKill, Constants.SCORE_BY_DOUBLEKILL.ToString("F0"));
+						DeathmatchStatistics.AddValue(sender, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_DOUBLEKILL);
 						break;
 					case 3:	
-						if(currentPlayer)	FightMedals.Show(FightMedals.MedalType.TripleKill, 50.0f.ToString("F0"));
-						DeathmatchStatistics.AddValue(sender, DeathmatchStatistics.StatParamType.Score, 50.0f);
+						if(currentPlayer)	FightMedals.Show(FightMedals.MedalType.TripleKill, Constants.SCORE_BY_TRIPLEKILL.ToString("F0"));
+						DeathmatchStatistics.AddValue(sender, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_TRIPLEKILL);
 						break;
 				}
 			}
@@ -112,8 +112,8 @@ public static class FightMedalsCounter
 			// 270 score.
 			if(stats.Kills == 5)
 			{
-				if(currentPlayer)	FightMedals.Show(FightMedals.MedalType.Rampage, 50.0f.ToString("F0"));
-				DeathmatchStatistics.AddValue(sender, DeathmatchStatistics.StatParamType.Score, 50.0f);
+				if(currentPlayer)	FightMedals.Show(FightMedals.MedalType.Rampage, Constants.SCORE_BY_RAMPAGE.ToString("F0"));
+				DeathmatchStatistics.AddValue(sender, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_RAMPAGE);
 			}
 		}
 		

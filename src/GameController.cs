@@ -247,14 +247,14 @@ public class GameController : MonoBehaviour
                         // ram kill gets both, 20 points.
                         if (weaponType == Weapon.WeaponType.Ram)
                         {
-                            FightMedals.Show(FightMedals.MedalType.RamKill, 15.ToString("F0"));
-                            DeathmatchStatistics.AddValue(destroyedSender, DeathmatchStatistics.StatParamType.Score, 15);
+                            FightMedals.Show(FightMedals.MedalType.RamKill, Constants.SCORE_BY_RAMKILL.ToString("F0"));
+                            DeathmatchStatistics.AddValue(destroyedSender, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_RAMKILL);
                         }
 
                         if (sniperShot)
                         {
-                            FightMedals.Show(FightMedals.MedalType.SniperKill, 5.ToString("F0"));
-                            DeathmatchStatistics.AddValue(destroyedSender, DeathmatchStatistics.StatParamType.Score, 5);
+                            FightMedals.Show(FightMedals.MedalType.SniperKill, Constants.SCORE_BY_SNIPERKILL.ToString("F0"));
+                            DeathmatchStatistics.AddValue(destroyedSender, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_SNIPERKILL);
                         }
 
                         // Two tutorial kills end the match straight away through GameOver.
@@ -288,15 +288,15 @@ public class GameController : MonoBehaviour
                     }
                     else if (PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchStart) >= 5 && PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchWon) >= 2)
                     {
-                        instance.DuelResp.Resp(destroyedObject, 11, DeathmatchStatistics.HideStatic);
-                        Timer.StartTimer(11, null, false, DeathmatchStatistics.SetTimerText);
+                        instance.DuelResp.Resp(destroyedObject, Constants.RESPAWN_TIME, DeathmatchStatistics.HideStatic);
+                        Timer.StartTimer(Constants.RESPAWN_TIME, null, false, DeathmatchStatistics.SetTimerText);
                     }
                 }
                 else
                 {
                     // Every other destroyed object is respawned after 11 seconds, even when it was
                     // not a MapActiveObject.
-                    instance.DuelResp.Resp(destroyedObject, 11, null);
+                    instance.DuelResp.Resp(destroyedObject, Constants.RESPAWN_TIME, null);
                 }
                 
                 break;

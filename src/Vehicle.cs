@@ -82,7 +82,7 @@ public class Vehicle : MapActiveObject, IVehicleControl
 		DestroybleObject target = collision.gameObject.GetComponent<DestroybleObject>();
 		// Ramming damage from contact impulse: 9000 gives 9000/3000-2 = 1; anything below 1
 		// (impulse under 9000) deals nothing.
-		float damadge = collision.impulse.magnitude / 3000f - 2f;
+		float damadge = collision.impulse.magnitude / Constants.RAM_DAMAGE_KOEF - 2f;
 		if (damadge < 1f)
 			damadge = 0f;
 		// The impulse is negated for this vehicle's own hit so the push points away from the other
