@@ -66,7 +66,7 @@ public class AutoTargetController : MonoBehaviour
                 var normalizeResult = (1000 - target.magnitude) / 1000;
                 // The limit is 30° at distance 0, 10.5° at 500 and 4° at 1000. Past 1000 the ratio
                 // goes negative but the limit still grows, for example 10.5° at 1500.
-                float angleLimit = 4.0f + 26.0f * normalizeResult * normalizeResult;
+                float angleLimit = Constants.AUTOTARGET_MIN_ANGLE + (Constants.AUTOTARGET_MAX_ANGLE - Constants.AUTOTARGET_MIN_ANGLE) * normalizeResult * normalizeResult;
                 if (angleLimit < 1.0f)
                     angleLimit = 1.0f;
                 var normal = new Vector3(target.x, 0, target.z).normalized;
@@ -191,7 +191,7 @@ public class AutoTargetController : MonoBehaviour
                 }
 
                 var normalizeResult = (1000 - targetVector.magnitude) / 1000;
-                float angleLimit = 4.0f + 26.0f * normalizeResult * normalizeResult;
+                float angleLimit = Constants.AUTOTARGET_MIN_ANGLE + (Constants.AUTOTARGET_MAX_ANGLE - Constants.AUTOTARGET_MIN_ANGLE) * normalizeResult * normalizeResult;
                 if (angleLimit < 1.0f)
                     angleLimit = 1.0f;
 
