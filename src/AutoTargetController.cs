@@ -134,9 +134,8 @@ public class AutoTargetController : MonoBehaviour
 
         NearTargets.Clear();
         VisibleTargets.Clear();
-        var newTarget = default(MapActiveObject);
         // Also clears and refills both lists, so the two Clear calls above are repeated work.
-        newTarget = GetPlayerTargets(_playerAutotargetDistance, targetingTransform ?? _playerTargetting);
+        var newTarget = GetPlayerTargets(_playerAutotargetDistance, targetingTransform ?? _playerTargetting);
 
         // if ir player doesn`t hold a target , try to catch a new one 
         if (resetTarget)

@@ -81,7 +81,7 @@ public class BulletBase : MonoBehaviour
 		base.gameObject.SetActive(false);
 		// The trail is hidden after twice its lifetime so it fades out rather than vanishing;
 		// unscaled time keeps this running while paused.
-		this._hideTrailCall = DOVirtual.DelayedCall(this.Trail.time * 2f, new TweenCallback(this.HideTrail), true);
+		this._hideTrailCall = DOVirtual.DelayedCall(this.Trail.time * 2f, this.HideTrail, true);
 	}
 
     private void HideTrail()

@@ -230,7 +230,7 @@ public class GameController : MonoBehaviour
                         // step 10.
                         if (HungarTutorial.GetStep() > 10)
                             Timer.StartTimer(2f, DeathmatchStatistics.ShowRestore);
-                        GameStatsCounter.Add(global::GameStatsCounter.StatType.Deaths, 1);
+                        GameStatsCounter.Add(GameStatsCounter.StatType.Deaths, 1);
                     }
                 }
 
@@ -242,7 +242,7 @@ public class GameController : MonoBehaviour
                     {
                         PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.DeathMatchKill, 1);
 
-                        GameStatsCounter.Add(global::GameStatsCounter.StatType.DuelTanksDestroyed, 1);
+                        GameStatsCounter.Add(GameStatsCounter.StatType.DuelTanksDestroyed, 1);
                         // A ram kill gives a 15 point bonus and a sniper kill gives 5; a sniper
                         // ram kill gets both, 20 points.
                         if (weaponType == Weapon.WeaponType.Ram)
@@ -260,8 +260,8 @@ public class GameController : MonoBehaviour
                         // Two tutorial kills end the match straight away through GameOver.
                         if (HungarTutorial.GetStep() == 9 && instance.noteMessage != null)
                         {
-                            instance.noteMessage.Show(Localizator.s("PilygonTutorial_message5"), GameStatsCounter.GetStats(global::GameStatsCounter.StatType.DuelTanksDestroyed).ToString("F0") + "/2");
-                            if (GameStatsCounter.GetStats(global::GameStatsCounter.StatType.DuelTanksDestroyed) >= 2)
+                            instance.noteMessage.Show(Localizator.s("PilygonTutorial_message5"), GameStatsCounter.GetStats(GameStatsCounter.StatType.DuelTanksDestroyed).ToString("F0") + "/2");
+                            if (GameStatsCounter.GetStats(GameStatsCounter.StatType.DuelTanksDestroyed) >= 2)
                             {
                                 instance.noteMessage.Hide();
                                 instance.GameOver();
@@ -317,13 +317,13 @@ public class GameController : MonoBehaviour
             switch (destroyedObject.Type)
             {
                 case DestroybleObject.ObjectType.Vechicle:
-                    GameStatsCounter.Add(global::GameStatsCounter.StatType.VechiclesDestroyed, 1);
+                    GameStatsCounter.Add(GameStatsCounter.StatType.VechiclesDestroyed, 1);
                     break;
                 case DestroybleObject.ObjectType.Building:
-                    GameStatsCounter.Add(global::GameStatsCounter.StatType.BuildingsDestroyed, 1);
+                    GameStatsCounter.Add(GameStatsCounter.StatType.BuildingsDestroyed, 1);
                     break;
                 case DestroybleObject.ObjectType.Tree:
-                    GameStatsCounter.Add(global::GameStatsCounter.StatType.TreeDestroyed, 1);
+                    GameStatsCounter.Add(GameStatsCounter.StatType.TreeDestroyed, 1);
                     break;
             }
         }
@@ -562,13 +562,13 @@ public class GameStatsCounter
         switch (type)
         {
             case PlayerInfo.Param.Money:
-                Add(global::GameStatsCounter.StatType.MoneyGain, value);
+                Add(GameStatsCounter.StatType.MoneyGain, value);
                 break;
             case PlayerInfo.Param.PremiumMoney:
-                Add(global::GameStatsCounter.StatType.PremiunMoneyGain, value);
+                Add(GameStatsCounter.StatType.PremiunMoneyGain, value);
                 break;
             case PlayerInfo.Param.Experience:
-                Add(global::GameStatsCounter.StatType.ExperienceGain, value);
+                Add(GameStatsCounter.StatType.ExperienceGain, value);
                 break;
         }
     }

@@ -11,8 +11,6 @@ public class MaterialOffsetMove : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
-
         if(Material == null)
         {
             enabled = false;
