@@ -81,9 +81,9 @@ public class DataBasePing : MonoBehaviour
                 {
                     if (data[i].Length == 0 || string.IsNullOrEmpty(data[i][0]))
                         continue;
-                    int temp = DataBaseManager.VersionToInt(data[i][0]);
-                    if (version < temp)
-                        version = temp;
+                    int rowVersion = DataBaseManager.VersionToInt(data[i][0]);
+                    if (version < rowVersion)
+                        version = rowVersion;
                 }
 
                 int appVersion = DataBaseManager.VersionToInt(Application.version);
@@ -113,7 +113,7 @@ public static class DataBaseManager
     static SQLCommand currentCommand = null;
 
     static bool versionChecked = false;
-    static char seporator = '|';
+    static char separator = '|';
 
     public static void InitDataBase(Action onInitOver)
     {
@@ -300,9 +300,9 @@ public static class DataBaseManager
                 {
                     if (data[i].Length == 0 || string.IsNullOrEmpty(data[i][0]))
                         continue;
-                    int temp = VersionToInt(data[i][0]);
-                    if (version < temp)
-                        version = temp;
+                    int rowVersion = VersionToInt(data[i][0]);
+                    if (version < rowVersion)
+                        version = rowVersion;
                 }
 
                 versionChecked = VersionToInt(Application.version) >= version;
@@ -587,7 +587,7 @@ public static class DataBaseManager
         {
             sb.Append(list[i]);
             if (i < list.Length - 1)
-                sb.Append(seporator);
+                sb.Append(separator);
         }
 
         return sb.ToString();
@@ -595,7 +595,7 @@ public static class DataBaseManager
 
     static int[] StringToMass(string data)
     {
-        string[] splitedIDs = data.Split(seporator);
+        string[] splitedIDs = data.Split(separator);
         int[] ids = new int[splitedIDs.Length];
         for (int i = 0; i < splitedIDs.Length; i++)
         {
@@ -667,11 +667,11 @@ public static class DataBaseManager
                         PlayerParams.Name = data[i]; break;
                     case "exp":
                         Experience = Convert.ToInt32(data[i]);
-                        int temp = 0;
-                        while (Experience >= Constants.AllExpToLevel(temp))
-                            temp++;
-                        temp --;
-                        PlayerParams.Level = temp;
+                        int level = 0;
+                        while (Experience >= Constants.AllExpToLevel(level))
+                            level++;
+                        level --;
+                        PlayerParams.Level = level;
                         break;
                     case "region":
                         PlayerParams.Region = data[i]; break;

@@ -80,19 +80,19 @@ public static class DataParser
     public static Dictionary<int, int> StringToDictionary(string str)
     {
         string[] stringMass = str.Split(innerSeparator);
-        Dictionary<int, int> resultList = new Dictionary<int, int>();
+        Dictionary<int, int> result = new Dictionary<int, int>();
 
         for (int i = 0; i < stringMass.Length && stringMass[i] != string.Empty; i += 2)
         {
-            resultList.Add(Convert.ToInt32(stringMass[i]), Convert.ToInt32(stringMass[i + 1]));
+            result.Add(Convert.ToInt32(stringMass[i]), Convert.ToInt32(stringMass[i + 1]));
         }
-        return resultList;
+        return result;
     }
 
-    public static string ListToString<T>(List<T> dictionary)
+    public static string ListToString<T>(List<T> list)
     {
         var stringBuilder = new StringBuilder();
-        foreach (T item in dictionary)
+        foreach (T item in list)
         {
             stringBuilder.Append(item);
             stringBuilder.Append(innerSeparator);

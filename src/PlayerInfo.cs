@@ -72,11 +72,11 @@ public static class PlayerInfo
 
     public static void Add(Param key, float value)
     {
-        float temp = _values[key].Value + value;
+        float total = _values[key].Value + value;
         // Totals are clamped to zero, so spending more than the balance leaves 0.
-        if (temp < 0)
-            temp = 0;
-        Set(key, temp);
+        if (total < 0)
+            total = 0;
+        Set(key, total);
     }
 
     public static bool Check(Param key, float value)

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class StaticController: MonoBehaviour
 {
-    static StaticController _instantiate;
+    static StaticController _instance;
 
     public static Camera Camera { get; private set; }
     public static AmplifyColorEffect CameraColorCorrection { get; private set; }
@@ -20,19 +20,19 @@ public class StaticController: MonoBehaviour
     public static void Load()
     {
 
-        if (_instantiate == null)
+        if (_instance == null)
         {
-            _instantiate = (Instantiate(Resources.Load("Prefab/Game/StaticController")) as GameObject).GetComponent<StaticController>();
+            _instance = (Instantiate(Resources.Load("Prefab/Game/StaticController")) as GameObject).GetComponent<StaticController>();
             // Created first and kept across scenes, because every later piece is parented under
             // it.
-            DontDestroyOnLoad(_instantiate.gameObject);
+            DontDestroyOnLoad(_instance.gameObject);
         }
         if (LoadLevel == null)
         {
             LoadLevel = (Instantiate(Resources.Load("Prefab/LoadLevel")) as GameObject).GetComponent<LoadLevel>();
             // Parenting under the persistent root keeps these objects alive across scene loads as
             // well.
-            LoadLevel.transform.parent = _instantiate.transform;
+            LoadLevel.transform.parent = _instance.transform;
         }
         if (Camera == null)
         {
@@ -45,20 +45,20 @@ public class StaticController: MonoBehaviour
         if (ExplosionController == null)
         {
             ExplosionController = (Instantiate(Resources.Load("Prefab/Game/ExplosionController")) as GameObject).GetComponent<ExplosionController>();
-            ExplosionController.transform.parent = _instantiate.transform;
+            ExplosionController.transform.parent = _instance.transform;
             // Each pool is loaded right after it is created and parented.
             ExplosionController.Load();
         }
         if (BulletController == null)
         {
             BulletController = (Instantiate(Resources.Load("Prefab/Game/BulletController")) as GameObject).GetComponent<BulletController>();
-            BulletController.transform.parent = _instantiate.transform;
+            BulletController.transform.parent = _instance.transform;
             BulletController.Load();
         }
         if (CollectableItemsController == null)
         {
             CollectableItemsController = (Instantiate(Resources.Load("Prefab/Game/CollectableItemsController")) as GameObject).GetComponent<CollectableItemsController>();
-            CollectableItemsController.transform.parent = _instantiate.transform;
+            CollectableItemsController.transform.parent = _instance.transform;
             CollectableItemsController.Load();
         }
     }
@@ -67,7 +67,7 @@ public class StaticController: MonoBehaviour
     {
         // Parenting the camera back to the root keeps it alive after the scene that held it is
         // unloaded.
-        Camera.transform.parent = _instantiate.transform;
+        Camera.transform.parent = _instance.transform;
         Camera.fieldOfView = 75;
         if (CameraBlur != null)
         {

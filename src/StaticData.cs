@@ -217,17 +217,17 @@ public static class StaticData
             formatter.Serialize(stream, serializableObject);
 
             // The PlayerPrefS system can only handle strings, so convert the byte[] to base64, which is a string
-            string vectorSerialized = Convert.ToBase64String(stream.ToArray());
+            string encoded = Convert.ToBase64String(stream.ToArray());
             try
             {
                 // Try to set the PlayerPrefs either using SPlayerPrefs or the standard PlayerPrefs
                 if (useSPlayerPrefs)
                 {
-                    SPlayerPrefs.SetString(prefKey, vectorSerialized);
+                    SPlayerPrefs.SetString(prefKey, encoded);
                 }
                 else
                 {
-                    PlayerPrefs.SetString(prefKey, vectorSerialized);
+                    PlayerPrefs.SetString(prefKey, encoded);
                 }
                 saved = true;
             }
@@ -248,16 +248,16 @@ public static class StaticData
         if (useSPlayerPrefs ? SPlayerPrefs.HasKey(prefKey) : PlayerPrefs.HasKey(prefKey))
         {
             // Get the encrypted data from PlayerPrefs whether we're using SPlayerPrefs or not
-            string vectorEncrypted;
+            string encoded;
             if (useSPlayerPrefs)
             {
-                vectorEncrypted = SPlayerPrefs.GetString(prefKey);
+                encoded = SPlayerPrefs.GetString(prefKey);
             }
             else
             {
-                vectorEncrypted = PlayerPrefs.GetString(prefKey);
+                encoded = PlayerPrefs.GetString(prefKey);
             }
-            using (System.IO.MemoryStream stream = new System.IO.MemoryStream(Convert.FromBase64String(vectorEncrypted)))
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream(Convert.FromBase64String(encoded)))
             {
                 BinaryFormatter formatter = new BinaryFormatter();
                 data = (T)formatter.Deserialize(stream);
@@ -350,8 +350,8 @@ public static class StaticData
         sessionCount++;
         var deaths = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.Death);
         var kd = deaths > 0 ? PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchKill) / deaths : 0 ;
-        var bs = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletShot);
-        var acc = bs > 0 ? PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletHit) / bs : 0;
+        var shots = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletShot);
+        var accuracy = shots > 0 ? PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.BulletHit) / shots : 0;
         Amplitude.Instance.logEvent("SessionStart", new Dictionary<string, object> {
                     { "count", sessionCount },
                     { "battles", PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchStart) },
@@ -371,7 +371,7 @@ public static class StaticData
                     { "taran_kills", PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.RamKill) },
                     { "rampages", PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.Rampage) },
                     { "kd", kd },
-                    { "accuracy", acc },
+                    { "accuracy", accuracy },
                     { "wins", PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchWon) }
                  });
         SavePrefs.SetInt("SessionCount", sessionCount);
