@@ -20,12 +20,12 @@ public class HungarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
     public Texture2D ColorCorrection;
 
     private Vector3 _rotateVelocity = Vector3.zero;
-    private bool _isUse;
+    private bool _pointerDown;
     private float _rotateVelositySign;
     private float _cameraDistance;
     private Vector3 _cameraBasePosition;
     private Sequence _movePositionSequence;
-    private static HungarCamera _instantiate;
+    private static HungarCamera _instance;
     private bool _dragged;
     private CameraPositionParams _currentCameraPositionParams;
 
@@ -55,7 +55,7 @@ public class HungarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
         _cameraDistance = (RotatePoint.position - CameraTransform.position).magnitude;
         _cameraBasePosition = CameraTransform.localPosition;
         StaticController.Camera.gameObject.SetActive(false);
-        _instantiate = this;
+        _instance = this;
         _dragged = false;
         MovePositionStatic(CameraPositionType.Center);
     }
@@ -69,7 +69,7 @@ public class HungarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             return;
         }
 
-        if (!_isUse)
+        if (!_pointerDown)
         {
             // Once the pointer is lifted, pitch velocity decays by Acceleration per frame and
             // snaps to zero when within one step, so it cannot oscillate around zero.
@@ -179,12 +179,12 @@ public class HungarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        _isUse = true;
+        _pointerDown = true;
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        _isUse = false;
+        _pointerDown = false;
     }
 
     /// <summary>
@@ -192,12 +192,12 @@ public class HungarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
     /// </summary>
     public static void MovePositionStatic(CameraPositionType positionType)
     {
-        if (_instantiate == null)
+        if (_instance == null)
         {
             return;
         }
 
-        _instantiate.MovePosition(positionType);
+        _instance.MovePosition(positionType);
     }
 
     public void MovePosition(CameraPositionType positionType)
@@ -231,7 +231,7 @@ public class HungarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
 
     void OnDestroy()
     {
-        _instantiate = null;
+        _instance = null;
     }
     public enum CameraPositionType
     {

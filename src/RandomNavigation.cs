@@ -4,7 +4,7 @@ using UnityEngine.AI;
 public class RandomNavigation : MonoBehaviour
 {
 
-    private static RandomNavigation _instantiate;
+    private static RandomNavigation _instance;
     public Transform LeftTop;
     public Transform RightTop;
     public Transform LeftBot;
@@ -20,7 +20,7 @@ public class RandomNavigation : MonoBehaviour
 
     void Awake()
     {
-        _instantiate = this;
+        _instance = this;
         // Each coefficient holds the line a*x + b*z + c = 0 through two corners on the ground
         // plane. For example, (0,0,0) and (0,0,10) give a = -10, b = 0, c = 0, so the line is x =
         // 0.
@@ -44,20 +44,20 @@ public class RandomNavigation : MonoBehaviour
 
     void OnDestroy()
     {
-        _instantiate = null;
+        _instance = null;
     }
 
     public static bool CheckBorder(Vector3 point)
     {
-        if (_instantiate == null)
+        if (_instance == null)
         {
             return false;
         }
 
-        return point.x > (-_instantiate._leftKoef.y * point.z - _instantiate._leftKoef.z)/_instantiate._leftKoef.x
-            && point.x < (-_instantiate._rightKoef.y * point.z - _instantiate._rightKoef.z) / _instantiate._rightKoef.x
-            && point.z < (-_instantiate._topKoef.x * point.x - _instantiate._topKoef .z) / _instantiate._topKoef .y
-            && point.z > (-_instantiate._botKoef .x * point.x - _instantiate._botKoef .z) / _instantiate._botKoef.y;
+        return point.x > (-_instance._leftKoef.y * point.z - _instance._leftKoef.z)/_instance._leftKoef.x
+            && point.x < (-_instance._rightKoef.y * point.z - _instance._rightKoef.z) / _instance._rightKoef.x
+            && point.z < (-_instance._topKoef.x * point.x - _instance._topKoef.z) / _instance._topKoef.y
+            && point.z > (-_instance._botKoef.x * point.x - _instance._botKoef.z) / _instance._botKoef.y;
 
     }
 
@@ -90,6 +90,6 @@ public class RandomNavigation : MonoBehaviour
     public static Vector3 center
     {
         // Returns the zero vector when no instance exists in the scene.
-        get { return _instantiate == null ? Vector3.zero : _instantiate.Center.position; }
+        get { return _instance == null ? Vector3.zero : _instance.Center.position; }
     }
 }
