@@ -79,57 +79,57 @@ public class DuelRespController: MonoBehaviour
 
         int bestPoint = 0;
         float dist = 0;
-        List<int> notAvalible = new List<int>();
+        List<int> farPoints = new List<int>();
         for (int i = 0; i < RespPoints.waypoints.Count; i++)
         {
-            // etalon is the distance from this point to the nearest vehicle, including the player.
-            float etalon = (RespPoints.waypoints[i].transform.position - tankPos[0]).magnitude;
+            // The distance from this point to the nearest vehicle, including the player.
+            float nearestDistance = (RespPoints.waypoints[i].transform.position - tankPos[0]).magnitude;
 
             for (int j = 1; j < tankPos.Count; j++)
             {
-                float temp = (RespPoints.waypoints[i].transform.position - tankPos[j]).magnitude;
-                if (temp < etalon)
+                float distance = (RespPoints.waypoints[i].transform.position - tankPos[j]).magnitude;
+                if (distance < nearestDistance)
                 {
-                    etalon = temp;
+                    nearestDistance = distance;
                 }
             }
 
             // Points farther than 300 from every vehicle go into the candidate list.
-            if (etalon > 300)
+            if (nearestDistance > 300)
             {
-                notAvalible.Add(i);
+                farPoints.Add(i);
             }
 
      
 
             // Points within 1 of the current best distance replace it by coin flip, spreading
             // ties.
-            if (Mathf.Abs(etalon - dist) <= 1)
+            if (Mathf.Abs(nearestDistance - dist) <= 1)
             {
                 if (UnityEngine.Random.value > 0.5f)
                 {
                     bestPoint = i;
-                    dist = etalon;
+                    dist = nearestDistance;
                 }
             }
-            else if (etalon > dist)
+            else if (nearestDistance > dist)
             {
                 bestPoint = i;
-                dist = etalon;
+                dist = nearestDistance;
             }
         }
 
-        if (!notAvalible.Contains(bestPoint))
+        if (!farPoints.Contains(bestPoint))
         {
-            notAvalible.Add(bestPoint);
+            farPoints.Add(bestPoint);
         }
 
         // The final point is random among the far points plus the best point; with no far points
         // it is always the best one.
-        bestPoint = UnityEngine.Random.Range(0, notAvalible.Count);
+        bestPoint = UnityEngine.Random.Range(0, farPoints.Count);
 
-        target.transform.position = RespPoints.waypoints[notAvalible[bestPoint]].transform.position + Vector3.up;
-        target.transform.eulerAngles = RespPoints.waypoints[notAvalible[bestPoint]].transform.eulerAngles;
+        target.transform.position = RespPoints.waypoints[farPoints[bestPoint]].transform.position + Vector3.up;
+        target.transform.eulerAngles = RespPoints.waypoints[farPoints[bestPoint]].transform.eulerAngles;
     }
 
     public void Clear()
@@ -139,10 +139,10 @@ public class DuelRespController: MonoBehaviour
             return;
         }
 
-        DestroybleObject[] temp = _queue.Keys.ToArray();
-        for (int i = 0; i < temp.Length; i++)
+        DestroybleObject[] tanks = _queue.Keys.ToArray();
+        for (int i = 0; i < tanks.Length; i++)
         {
-            _queue[temp[i]].Kill();
+            _queue[tanks[i]].Kill();
         }
 
         _queue.Clear();
