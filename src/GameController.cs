@@ -234,11 +234,11 @@ public class GameController : MonoBehaviour
                     }
                 }
 
-                MapActiveObject destroyedSender = sender as MapActiveObject;
-                if (destroyedSender != null)
+                MapActiveObject killer = sender as MapActiveObject;
+                if (killer != null)
                 {
-                    DeathmatchStatistics.AddValue(destroyedSender, DeathmatchStatistics.StatParamType.Kill, 1);
-                    if (destroyedSender == WorldController.PlayerMachine)
+                    DeathmatchStatistics.AddValue(killer, DeathmatchStatistics.StatParamType.Kill, 1);
+                    if (killer == WorldController.PlayerMachine)
                     {
                         PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.DeathMatchKill, 1);
 
@@ -248,13 +248,13 @@ public class GameController : MonoBehaviour
                         if (weaponType == Weapon.WeaponType.Ram)
                         {
                             FightMedals.Show(FightMedals.MedalType.RamKill, Constants.SCORE_BY_RAMKILL.ToString("F0"));
-                            DeathmatchStatistics.AddValue(destroyedSender, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_RAMKILL);
+                            DeathmatchStatistics.AddValue(killer, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_RAMKILL);
                         }
 
                         if (sniperShot)
                         {
                             FightMedals.Show(FightMedals.MedalType.SniperKill, Constants.SCORE_BY_SNIPERKILL.ToString("F0"));
-                            DeathmatchStatistics.AddValue(destroyedSender, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_SNIPERKILL);
+                            DeathmatchStatistics.AddValue(killer, DeathmatchStatistics.StatParamType.Score, Constants.SCORE_BY_SNIPERKILL);
                         }
 
                         // Two tutorial kills end the match straight away through GameOver.
@@ -272,7 +272,7 @@ public class GameController : MonoBehaviour
 
                 // Called even when either side is not a MapActiveObject, so one or both arguments
                 // can be null.
-                FightMedalsCounter.AddKill(destroyedSender, destroyedOpponet);
+                FightMedalsCounter.AddKill(killer, destroyedOpponet);
                 // In the polygon tutorial nothing respawns.
                 if (PolygonTutorial.isActive)
                     break;
