@@ -35,21 +35,21 @@ public class AirstrikeMaker : Explosion
 	}
 
 	void StartStrike(){
-		Vector3 start2 = transform.position;
+		Vector3 startCenter = transform.position;
 
 		// Centres the grid on the strike point. With MissileCount 4, middle is 1.5 and the column
 		// offsets are 1.5, 0.5, -0.5 and -1.5.
 		float middle = (MissileCount - 1) / 2f;
 
 		// Shells start 600 units above the strike point.
-		start2.y += 600;
+		startCenter.y += 600;
 
 		Vector3 start, target;
 		// i % MissileCount picks the column and i / MissileCount picks the row. The height term
 		// gives four levels (0 to 3), so with StartDistance 10 the starts sit 0, 20, 40 or 60
 		// above that raised point.
 		for(int i = 0; i < MissileCount*MissileCount; i++) {
-			start = start2 + new Vector3((middle - i % MissileCount + Random.Range(-0.5f, 0.5f)) * StartDistance,
+			start = startCenter + new Vector3((middle - i % MissileCount + Random.Range(-0.5f, 0.5f)) * StartDistance,
 			                             ((i % 2) + (i / MissileCount % 2) * 2)*StartDistance*2,
 			                             (middle - i / MissileCount) * StartDistance);
 			target = transform.position + new Vector3((middle - i % MissileCount) * TargetDistance,

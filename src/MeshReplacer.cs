@@ -13,7 +13,7 @@ public class MeshReplacer : MonoBehaviour
         {
             dic.Add(o.GetComponent<MeshFilter>().sharedMesh.name, o);
         }
-        List<GameObject> _toChange = new List<GameObject>();
+        List<GameObject> toChange = new List<GameObject>();
         for (int i = 0; i < transform.childCount; i++)
         {
             MeshFilter f = transform.GetChild(i).GetComponent<MeshFilter>();
@@ -29,10 +29,10 @@ public class MeshReplacer : MonoBehaviour
                 o.transform.eulerAngles = f.transform.eulerAngles;
                 o.transform.localScale = f.transform.localScale;
                 o.transform.parent = null;
-                _toChange.Add(o);
+                toChange.Add(o);
             }
         }
-        foreach (GameObject o in _toChange)
+        foreach (GameObject o in toChange)
             o.transform.parent = this.transform;
     }
 }

@@ -414,7 +414,7 @@ public class TankDuelist : MonoBehaviour,  IVehicleControl
     {
         // Keeps the current target only 10% of the time; otherwise searches for the nearest
         // visible one.
-        if (_currentAttackTarget != null && _currentAttackTarget.isActive && Random.value > 0.9f && CheckAbaibleTarget(_currentAttackTarget))
+        if (_currentAttackTarget != null && _currentAttackTarget.isActive && Random.value > 0.9f && CheckAvailableTarget(_currentAttackTarget))
         {
             return _currentAttackTarget;
         }
@@ -442,7 +442,7 @@ public class TankDuelist : MonoBehaviour,  IVehicleControl
             {
                 continue;
             }
-            if (!CheckAbaibleTarget(list[i]))
+            if (!CheckAvailableTarget(list[i]))
             {
                 continue;
             }
@@ -462,7 +462,7 @@ public class TankDuelist : MonoBehaviour,  IVehicleControl
     /// Visible if within 10 units, or if one of three rays from the body, 10 units ahead or the
     /// turret first hits the target's collider.
     /// </summary>
-    bool CheckAbaibleTarget(MapActiveObject target)
+    bool CheckAvailableTarget(MapActiveObject target)
     {
         var diff = target.center - _tankController.center;
         RaycastHit raycastHit;
