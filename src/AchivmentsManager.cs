@@ -148,14 +148,14 @@ public static class AchivmentsManager
 						int value = 0;
 						for (int i = 0; i < StaticData.Technologies.Count; i++)
 						{
-							int maxCount = 0;
+							int upgradedCount = 0;
 							for (int j = 0; j < StaticData.Technologies[i].Length; j++)
 							{
 								if (StaticData.Technologies[i][j] > 0)
-									maxCount++;
+									upgradedCount++;
 							}
 
-							if (maxCount == StaticData.Technologies[i].Length)
+							if (upgradedCount == StaticData.Technologies[i].Length)
 								value++;
 						}
 						return value;
@@ -182,15 +182,15 @@ public static class AchivmentsManager
 			}
 			else
 			{
-				float coef = GetValue() / Value * 100.0f;
-				Completed = coef >= 100.0f;
-				Social.ReportProgress(ID, coef, Complete);
+				float progress = GetValue() / Value * 100.0f;
+				Completed = progress >= 100.0f;
+				Social.ReportProgress(ID, progress, Complete);
 			}
 		}
 
-		void Complete(bool succes)
+		void Complete(bool success)
 		{
-			if (succes)
+			if (success)
 				AchivmentCompleted(this);
 			else
 				PlayerPrefs.SetInt("Achivment_" + ID, 1);

@@ -12,7 +12,7 @@ using Dordevel;
 /// </summary>
 public static class BotDifficulty
 {
-    private const int historyLenght = 5;
+    private const int historyLength = 5;
 
     private const string historyKey = "BotDifficultyMatchesHistory";
     private const string calcCoefsKey = "BotDiffculityCalcCoefs";
@@ -67,7 +67,7 @@ public static class BotDifficulty
         // Pads a short history with the lifetime kill rate as kills over one death, e.g. 12 kills
         // and 4 deaths pad with (3, 1); a lifetime with at most one death pads with the raw kill
         // count.
-        if (matchesHistory.Count < historyLenght)
+        if (matchesHistory.Count < historyLength)
         {
             float kills = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchKill);
             float deaths = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.Death);
@@ -79,7 +79,7 @@ public static class BotDifficulty
 
             deaths = 1;
 
-            for (int i = matchesHistory.Count; i < historyLenght; i++)
+            for (int i = matchesHistory.Count; i < historyLength; i++)
             {
                 matchesHistory.Add(new ValuePair<int, int>(
                      (int)kills, (int)deaths
@@ -88,7 +88,7 @@ public static class BotDifficulty
         }
 
         // Trims from the front so only the newest five entries remain.
-        while (matchesHistory.Count > historyLenght)
+        while (matchesHistory.Count > historyLength)
         {
             matchesHistory.RemoveAt(0);
         }
@@ -240,25 +240,25 @@ public static class BotDifficulty
     /// </summary>
     private static void RefreshDifficulty()
     {
-        float difficultyDelta = DeathmatchStatistics.GetScoreToSecond();
+        float scoreToSecond = DeathmatchStatistics.GetScoreToSecond();
 
-        float loc = difficultyDelta - lastScoreToSecond;
+        float scoreDelta = scoreToSecond - lastScoreToSecond;
 
-        lastScoreToSecond = difficultyDelta;
+        lastScoreToSecond = scoreToSecond;
 
         float battle = GetBattleCoef();
 
-        if (loc > 1 && difficultyDelta > 0)
+        if (scoreDelta > 1 && scoreToSecond > 0)
         {
             // Growth is quadratic plus linear in the change; the battle coefficient (about 0..1)
             // steepens rises.
-            calcCoefs["Difficulty"] += calcCoefs["DiffIncrA"] * loc * loc * (battle + 0.5f) + calcCoefs["DiffIncrB"] * loc * (battle * 2);
+            calcCoefs["Difficulty"] += calcCoefs["DiffIncrA"] * scoreDelta * scoreDelta * (battle + 0.5f) + calcCoefs["DiffIncrB"] * scoreDelta * (battle * 2);
         }
-        else if (loc < -1 && difficultyDelta < 0)
+        else if (scoreDelta < -1 && scoreToSecond < 0)
         {
-            loc *= -1;
+            scoreDelta *= -1;
             // Drops use 1.5 - battle and 2 - 2*battle, so a high battle coefficient softens falls.
-            calcCoefs["Difficulty"] -= calcCoefs["DiffDropA"] * loc * loc * (1.5f - battle) + calcCoefs["DiffDropB"] * loc* (2 - battle * 2);
+            calcCoefs["Difficulty"] -= calcCoefs["DiffDropA"] * scoreDelta * scoreDelta * (1.5f - battle) + calcCoefs["DiffDropB"] * scoreDelta* (2 - battle * 2);
         }
 
        
@@ -316,16 +316,16 @@ public static class BotDifficulty
     {
         float difficulty = calcCoefs["Difficulty"];
 
-        float m = calcCoefs["DiffMin"];
-        float M = calcCoefs["DiffMax"];
+        float diffMin = calcCoefs["DiffMin"];
+        float diffMax = calcCoefs["DiffMax"];
 
         string strenghtKey = "Strenght" + TankParamsList.GetTank(StaticData.PlayerParams.TankID).Class;
 
-        if (difficulty < m)
+        if (difficulty < diffMin)
         {
-            float loc = m - difficulty;
+            float excess = diffMin - difficulty;
 
-            calcCoefs[strenghtKey] -= calcCoefs["StrDropA"] * loc * loc + calcCoefs["StrDropB"] * loc;
+            calcCoefs[strenghtKey] -= calcCoefs["StrDropA"] * excess * excess + calcCoefs["StrDropB"] * excess;
             if(calcCoefs[strenghtKey] < 0)
             {
                 // Once strength cannot fall further, difficulty restarts at 0, or at -0.1 for a
@@ -344,19 +344,19 @@ public static class BotDifficulty
             }
             else
             {
-                calcCoefs["Difficulty"] = m;
+                calcCoefs["Difficulty"] = diffMin;
             }
         }
-        else if (difficulty > M)
+        else if (difficulty > diffMax)
         {
-            float loc = difficulty - M;
+            float excess = difficulty - diffMax;
 
-            calcCoefs[strenghtKey] += calcCoefs["StrIncrA"] * loc * loc + calcCoefs["StrIncrB"] * loc;
+            calcCoefs[strenghtKey] += calcCoefs["StrIncrA"] * excess * excess + calcCoefs["StrIncrB"] * excess;
 
             // Marks that strength has risen at least once, which moves GetBattleCoef from the
             // first-battle table to the repeating one.
             PlayerPrefs.SetInt("BotStrenghtIncremented", 1);
-            calcCoefs["Difficulty"] = M;
+            calcCoefs["Difficulty"] = diffMax;
         }
 
         // Bot strength is capped at the player's own tank strength plus StrMaxDelta.
@@ -399,7 +399,7 @@ public static class BotDifficulty
 
         // Upper random bound scales with kill/death: at ratio 0 it is randMax*(1-coef), at 5 it is
         // the full randMax; with defaults 5 and 0.5 and ratio 2.5, it is 3.75.
-        float RandMax = randMax * (1 - randKDCoef) + randMax * (randKDCoef * GetKillToDeath() / 5.0f);
+        float scaledRandMax = randMax * (1 - randKDCoef) + randMax * (randKDCoef * GetKillToDeath() / 5.0f);
 
         float alphaValue = calcCoefs["StrAlpha"];
 
@@ -407,7 +407,7 @@ public static class BotDifficulty
 
         for (int i = 0; i < currentBots.Count; i++)
         {
-            float botStrenght = strenght + UnityEngine.Random.Range(randMin, RandMax) + additionVal;
+            float botStrenght = strenght + UnityEngine.Random.Range(randMin, scaledRandMax) + additionVal;
 
             // Shifts strength by StrIncrB per unit of battle coefficient away from 0.5, e.g. 0.3
             // gives -2 with the default 10.

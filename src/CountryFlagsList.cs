@@ -29,11 +29,11 @@ public static class CountryFlagsList
     public static void Init()
     {
         if (_initialized) return;
-        var s = Resources.LoadAll<Sprite>("CountryFlags/");
+        var sprites = Resources.LoadAll<Sprite>("CountryFlags/");
         _flags = new Dictionary<string, CountryFlagInfo>();
-        for (int i = 0; i < s.Length; i++)
+        for (int i = 0; i < sprites.Length; i++)
         {
-            _flags.Add(s[i].name, new CountryFlagInfo() { Name = s[i].name, Icon = s[i] });
+            _flags.Add(sprites[i].name, new CountryFlagInfo() { Name = sprites[i].name, Icon = sprites[i] });
         }
         ParseTranslations();
         LoadCountryByLang();
@@ -87,10 +87,10 @@ public static class CountryFlagsList
 
     private static void ParseTranslations()
     {
-        var trs = Resources.Load<TextAsset>("CountryFlags/countries_loc");
-        if (trs != null)
+        var table = Resources.Load<TextAsset>("CountryFlags/countries_loc");
+        if (table != null)
         {
-            var rows = trs.text.Split('\n');
+            var rows = table.text.Split('\n');
             for (int i = 0; i < rows.Length; i++)
             {
                 var param = rows[i].Split('\t');
@@ -101,9 +101,9 @@ public static class CountryFlagsList
                     var id = param[0].ToLower();
                     if (_flags.ContainsKey(id))
                     {
-                        var f = _flags[id];
-                        f.EnName = param[1];
-                        f.RuName = param.Length > 2 ? param[2] : param[1];
+                        var flag = _flags[id];
+                        flag.EnName = param[1];
+                        flag.RuName = param.Length > 2 ? param[2] : param[1];
                     }
                 }
             }
@@ -113,10 +113,10 @@ public static class CountryFlagsList
     private static void LoadCountryByLang()
     {
         _countryByLang = new Dictionary<string, string>();
-        var trs = Resources.Load<TextAsset>("CountryFlags/country_language");
-        if (trs != null)
+        var table = Resources.Load<TextAsset>("CountryFlags/country_language");
+        if (table != null)
         {
-            var rows = trs.text.Split('\n');
+            var rows = table.text.Split('\n');
             for (int i = 0; i < rows.Length; i++)
             {
                 var param = rows[i].Split('\t');

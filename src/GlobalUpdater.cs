@@ -30,9 +30,9 @@ public class GlobalUpdater : MonoBehaviour
     {
         if (_instance == null)
         {
-            GameObject oGO = new GameObject("GlobalUpdater");
-            DontDestroyOnLoad(oGO);
-            _instance = oGO.AddComponent<GlobalUpdater>();
+            GameObject go = new GameObject("GlobalUpdater");
+            DontDestroyOnLoad(go);
+            _instance = go.AddComponent<GlobalUpdater>();
 
             int updatersCount = Enum.GetValues(typeof(UpdaterType)).Length;
 

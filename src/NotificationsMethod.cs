@@ -12,7 +12,7 @@ public static class NotificationsMethod
     /*****************************
      *  LocalNotificationManager  *
      *****************************/
-    public static void SendTestNotofication(Texture2D icon,float time)
+    public static void SendTestNotification(Texture2D icon,float time)
     {
         LocalNotification.SendNotification(testNotificationId, (long)time, "Test Notyfication", "Test Notyfication Message", LocalNotification.AndroidSmallIcon.Chest, icon, true, false);
     }
@@ -22,12 +22,12 @@ public static class NotificationsMethod
         {
             // Each missing fuel unit refills in 600 seconds, so fuel 9 of 12 gives 3 * 600 = 1800
             // seconds.
-            double temp = (Constants.MAX_FUEL - PlayerInfo.Get(PlayerInfo.Param.Fuel) ) * Constants.FUEL_TIME;
+            double refillSeconds = (Constants.MAX_FUEL - PlayerInfo.Get(PlayerInfo.Param.Fuel) ) * Constants.FUEL_TIME;
 
             DateTime date = DateTime.Now;
             // The delay is pushed past night hours, so a refill at 23:00 fires at 09:00 the next
             // day.
-            LocalNotification.SendNotification(fuelNotificationId, (long)(temp + GetNextNotification(date.AddSeconds(temp))), Localizator.s("FuelNotification"),  Localizator.s("FuelNotification_message"), LocalNotification.AndroidSmallIcon.Tank, icon, true, false); 
+            LocalNotification.SendNotification(fuelNotificationId, (long)(refillSeconds + GetNextNotification(date.AddSeconds(refillSeconds))), Localizator.s("FuelNotification"),  Localizator.s("FuelNotification_message"), LocalNotification.AndroidSmallIcon.Tank, icon, true, false); 
         }
     }
 
@@ -63,14 +63,14 @@ public static class NotificationsMethod
             if (times[i] > delta)
                 continue;
 	        
-            double temp = delta-times[i];
+            double reminderDelay = delta-times[i];
 
             // The night shift can move a reminder past the reset, and such a reminder is dropped
             // by the check below.
-            long temp2 = (long)(temp + GetNextNotification(current.AddSeconds(temp)));
+            long shiftedDelay = (long)(reminderDelay + GetNextNotification(current.AddSeconds(reminderDelay)));
 
-            if(temp2 <= delta)
-                LocalNotification.SendNotification(weekLeagueNotificationId + i, temp2, Localizator.s("WeekLeagueNotification_" + i), Localizator.s("WeekLeagueNotification_" + i + "_message"),
+            if(shiftedDelay <= delta)
+                LocalNotification.SendNotification(weekLeagueNotificationId + i, shiftedDelay, Localizator.s("WeekLeagueNotification_" + i), Localizator.s("WeekLeagueNotification_" + i + "_message"),
                     LocalNotification.AndroidSmallIcon.Tank, icon,true,false);
         }
     }

@@ -11,7 +11,7 @@ public class ScreenShotDiller : MonoBehaviour
     public int ScreenShotNum;
 
     bool _makeScreen;
-    bool _srceenComplete;
+    bool _screenComplete;
 
     [ContextMenu("Make srceenshot")]
     public void OnBackClick()
@@ -33,12 +33,12 @@ public class ScreenShotDiller : MonoBehaviour
             ScreenShotNum++;
 
             _makeScreen = false;
-            _srceenComplete = true;
-        } else if( _srceenComplete ) {
+            _screenComplete = true;
+        } else if( _screenComplete ) {
             foreach( var item in OffOnScreenshot ) {
                 item.SetActive( true );
             }
-            _srceenComplete = false;
+            _screenComplete = false;
         }
     }
 }

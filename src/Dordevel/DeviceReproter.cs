@@ -72,16 +72,16 @@ namespace Dordevel
 
         private void SendFPSReport()
         {
-            var m = Mean(_fps);
+            var mean = Mean(_fps);
             // Population deviation, divided by n. The array is never empty because
             // StatisticsLength is fixed at 100.
-            var sigma = Mathf.Sqrt(Variance(_fps, m));
+            var sigma = Mathf.Sqrt(Variance(_fps, mean));
 
             _report = new Dictionary<string, object>();
-            AddToReport("Mean", m);
+            AddToReport("Mean", mean);
             AddToReport("Sigma", sigma);
 
-            var m1 = Json.Serialize(_report);
+            var statistics = Json.Serialize(_report);
 
             _report = new Dictionary<string, object>();
             AddToReport("deviceModel", SystemInfo.deviceModel);
@@ -95,11 +95,11 @@ namespace Dordevel
             AddToReport("processorFrequency", SystemInfo.processorFrequency);
             AddToReport("systemMemorySize", SystemInfo.systemMemorySize);
 
-            var m2 = Json.Serialize(_report);
+            var deviceInfo = Json.Serialize(_report);
 
             // Device details go first and the statistics second, the reverse of the order they are
             // built.
-            DordevelLocator.getPlugin().SendEvent("perf_metrics", m2, m1);
+            DordevelLocator.getPlugin().SendEvent("perf_metrics", deviceInfo, statistics);
 
             // A later GetInstance call builds a new object, but the PlayerPrefs flag keeps it from
             // recording again.
