@@ -49,20 +49,18 @@ public class TechnoEquipedPopup : MonoBehaviour
     /// </summary>
     public void Show(Technology tech, int level)
     {
-        Weapon.WeaponType weaponType = Weapon.WeaponType.Maingun;
-        // Despite its name, this holds the current (already upgraded) parameters.
-        TankParamsManager oldTankParams = new TankParamsManager(StaticData.PlayerParams.TankID, StaticData.Technologies[StaticData.PlayerParams.TankID]);
-        int[] newTech = new int[StaticData.Technologies[StaticData.PlayerParams.TankID].Length];
-        for (int i = 0; i < newTech.Length; i++)
+        TankParamsManager upgradedTankParams = new TankParamsManager(StaticData.PlayerParams.TankID, StaticData.Technologies[StaticData.PlayerParams.TankID]);
+        int[] previousTech = new int[StaticData.Technologies[StaticData.PlayerParams.TankID].Length];
+        for (int i = 0; i < previousTech.Length; i++)
         {
-            newTech[i] = StaticData.Technologies[StaticData.PlayerParams.TankID][i];
+            previousTech[i] = StaticData.Technologies[StaticData.PlayerParams.TankID][i];
             // Only the shown technology is lowered by one; every other part keeps its current
             // level.
             if (i == tech.ID)
-                --newTech[i];
+                --previousTech[i];
         }
 
-        TankParamsManager tankParams = new TankParamsManager(StaticData.PlayerParams.TankID, newTech);
+        TankParamsManager previousTankParams = new TankParamsManager(StaticData.PlayerParams.TankID, previousTech);
 
         TankStat.StatType stat;
         switch (tech.TechnoType)
@@ -93,11 +91,11 @@ public class TechnoEquipedPopup : MonoBehaviour
         // ratio to make an upgrade fill the bar further.
         if (stat == TankStat.StatType.ShootSpeed)
         {
-            Show(tech.BigIcon, level, Localizator.s(value.Type.ToString()), 1f - tankParams.GetValue(stat) / value.Value, 1f - oldTankParams.GetValue(stat) / value.Value, value.Icon);
+            Show(tech.BigIcon, level, Localizator.s(value.Type.ToString()), 1f - previousTankParams.GetValue(stat) / value.Value, 1f - upgradedTankParams.GetValue(stat) / value.Value, value.Icon);
         }
         else
         {
-            Show(tech.BigIcon, level, Localizator.s(value.Type.ToString()), tankParams.GetValue(stat) / value.Value, oldTankParams.GetValue(stat) / value.Value, value.Icon);
+            Show(tech.BigIcon, level, Localizator.s(value.Type.ToString()), previousTankParams.GetValue(stat) / value.Value, upgradedTankParams.GetValue(stat) / value.Value, value.Icon);
         }
     }
 

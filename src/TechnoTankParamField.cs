@@ -19,7 +19,6 @@ public class TechnoTankParamField : MonoBehaviour
         {
             elems = ElemsParent.GetComponentsInChildren<TechnoTankParamElem>();
         }
-        Weapon.WeaponType weaponType = Weapon.WeaponType.Maingun;
         TankParamsManager oldTankParams = new TankParamsManager(StaticData.PlayerParams.TankID, StaticData.Technologies[StaticData.PlayerParams.TankID]);
         int[] newTech = new int[StaticData.Technologies[StaticData.PlayerParams.TankID].Length];
         for (int i = 0; i < newTech.Length; i++)
@@ -62,7 +61,6 @@ public class TechnoTankParamField : MonoBehaviour
     public static Dictionary<TankStat.StatType, float> GetPrams(int[] technologies, Weapon.WeaponType weaponType)
     {
         Dictionary<TankStat.StatType, float> values = new Dictionary<TankStat.StatType, float>();
-        TankParams tankParams = TankParamsList.GetTank(StaticData.PlayerParams.TankID);
         TankParamsManager tankParamsManager = new TankParamsManager(StaticData.PlayerParams.TankID, technologies);
         values.Add(TankStat.StatType.Damage, WeaponList.Items[weaponType].BaseDamage * tankParamsManager.GetBonus(TankStat.StatType.Damage));
         values.Add(TankStat.StatType.ShootSpeed, 1f / (WeaponList.Items[weaponType].ReloadSpeed * tankParamsManager.GetBonus(TankStat.StatType.ShootSpeed)));
