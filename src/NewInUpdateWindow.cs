@@ -34,14 +34,13 @@ public class NewInUpdateWindow : MonoBehaviour {
     {
         // Players before tutorial step 13 are marked as having seen it, so they never get the
         // notice for this version.
-        int mission = HungarTutorial.GetStep();
-        if (mission < 13)
+        if (HungarTutorial.GetStep() < 13)
         {
-            PlayerPrefs.SetString("NewInUpdate", "1.1.14");
+            PlayerPrefs.SetString("NewInUpdate", Constants.LAST_VERSION);
             return;
         }
 
-        if (PlayerPrefs.GetString("NewInUpdate", string.Empty) == "1.1.14")
+        if (PlayerPrefs.GetString("NewInUpdate", string.Empty) == Constants.LAST_VERSION)
         {
             return;
         }
@@ -51,8 +50,8 @@ public class NewInUpdateWindow : MonoBehaviour {
             GenerateWindow();
         }
 
-        _instance.Title.text = Localizator.s("NewInUpdate_title") + " 1.1.14";
-        _instance.Message.text = Localizator.GetLanguage() == SystemLanguage.Russian ? "Что нового:\n- Доработан баланс игры\n- Добавлены классы танков\n- Новый танк \"Миротворец\"\n- Исправлены ошибки" : "What's new:\n- Game balance improved\n- Tank classes added\n- The new tank \"Peacemaker\"\n- Bug fixes";
+        _instance.Title.text = Localizator.s("NewInUpdate_title") + " " + Constants.LAST_VERSION;
+        _instance.Message.text = Localizator.GetLanguage() == SystemLanguage.Russian ? Constants.UPDATE_MESSAGE_RU : Constants.UPDATE_MESSAGE_EN;
 
         if (_instance._animator != null)
         {
@@ -64,10 +63,10 @@ public class NewInUpdateWindow : MonoBehaviour {
         }
 
         // Stored as seen only after the window is shown, then the opening is sent to Amplitude.
-        PlayerPrefs.SetString("NewInUpdate", "1.1.14");
+        PlayerPrefs.SetString("NewInUpdate", Constants.LAST_VERSION);
 
         Amplitude.Instance.logEvent("version_window_opened", new Dictionary<string, object> {
-                        { "version", "1.1.14" }
+                        { "version", Constants.LAST_VERSION }
                     });
     }
 
