@@ -150,7 +150,7 @@ public class InfoWindow : MonoBehaviour
 
         BattleChest.SetActive(true);
         // Shows the deathmatch token count against a fixed target of 10, for example "5/10".
-        MedalHave.text = Localizator.s("youhave") + " " + PlayerInfo.Get(PlayerInfo.Param.DeathmatchToken) + "/" + 10;
+        MedalHave.text = Localizator.s("youhave") + " " + PlayerInfo.Get(PlayerInfo.Param.DeathmatchToken) + "/" + Constants.BATTLE_CASE_MEDALS;
 
         Show();
     }

@@ -66,11 +66,11 @@ public class LevelUpWindowRewardsField : MonoBehaviour
                 fuelObject.SetActive(true);
                 fuelText.text = Localizator.s("full_tank");
                 // Fuel is added as a fixed 12 and the same value is logged.
-                FuelController.AddFuel(12);
+                FuelController.AddFuel((int)Constants.MAX_FUEL);
 
                 properties = new Dictionary<string, object>();
                 properties.Add("type", "level");
-                properties.Add("value", 12f);
+                properties.Add("value", Constants.MAX_FUEL);
                 // The balance is read after the grant, so "remain" includes the reward.
                 properties.Add("remain", PlayerInfo.Get(PlayerInfo.Param.Fuel));
                 Amplitude.Instance.logEvent("spawn_fuel", properties);

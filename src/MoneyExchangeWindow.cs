@@ -139,7 +139,7 @@ public class MoneyExchangeWindow : MonoBehaviour
 
         // Premium cost is 0.2% of the price, rounded down, and at least 1: a price of 1000 costs
         // 2, a price of 300 gives 0.6, which becomes 1.
-        int goldCost = (int)(_price.Value * 0.002f);
+        int goldCost = (int)(_price.Value * Constants.MONEY_EXCHANGE_KOEF);
         if (goldCost < 1)
         {
             goldCost++;
@@ -152,7 +152,7 @@ public class MoneyExchangeWindow : MonoBehaviour
     public void Buy()
     {
         // Must match the cost shown in ShowWindow, since the price is charged again here.
-        int goldCost = (int)(_price.Value * 0.002f);
+        int goldCost = (int)(_price.Value * Constants.MONEY_EXCHANGE_KOEF);
         if (goldCost < 1)
         {
             goldCost++;
