@@ -11,44 +11,40 @@ public class GameWonWindowMedals : MonoBehaviour
 {
 	public List<GameObject> Pull;
 
-	public GameWonWindowMedals()
-	{
-	}
-
 	public void Show(Dictionary<FightMedals.MedalType, int> medalsCounter, Dictionary<FightMedals.MedalType, Sprite> medalsSprite)
 	{
-		FightMedals.MedalType[] array = medalsCounter.Keys.ToArray();
+		FightMedals.MedalType[] medalTypes = medalsCounter.Keys.ToArray();
 		int i = 0;
-		for (int j = 0; j < array.Length; j++)
+		for (int j = 0; j < medalTypes.Length; j++)
 		{
-			if (array[j] != FightMedals.MedalType.None)
+			if (medalTypes[j] != FightMedals.MedalType.None)
 			{
-				for (int k = 0; k < medalsCounter[array[j]]; k++)
+				for (int k = 0; k < medalsCounter[medalTypes[j]]; k++)
 				{
 					// The pool grows lazily: when every existing icon is in use, one more is
 					// cloned before it is filled.
-					if (i == this.Pull.Count)
+					if (i == Pull.Count)
 					{
-						this.GenerateImage();
+						GenerateImage();
 					}
-					this.Pull[i].GetComponentInChildren<Image>(true).sprite = medalsSprite[array[j]];
-					this.Pull[i].SetActive(true);
+					Pull[i].GetComponentInChildren<Image>(true).sprite = medalsSprite[medalTypes[j]];
+					Pull[i].SetActive(true);
 					i++;
 				}
 			}
 		}
 		// Icons left over from an earlier, longer show are turned off so only this call's medals
 		// stay visible.
-		while (i < this.Pull.Count)
+		while (i < Pull.Count)
 		{
-			this.Pull[i++].SetActive(false);
+			Pull[i++].SetActive(false);
 		}
 	}
 
 	private void GenerateImage()
 	{
 		// The clone goes under the template's parent so it joins the same layout row.
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.Pull[0], this.Pull[0].transform.parent);
-		this.Pull.Add(gameObject);
+		GameObject medal = Instantiate(Pull[0], Pull[0].transform.parent);
+		Pull.Add(medal);
 	}
 }

@@ -18,10 +18,6 @@ public class LevelUpWindowTanks : MonoBehaviour
 
 	private bool active;
 
-	public LevelUpWindowTanks()
-	{
-	}
-
 	public bool Active { get { return active; } }
 
 	public void Init()
@@ -45,16 +41,16 @@ public class LevelUpWindowTanks : MonoBehaviour
 		classIcon.sprite = TankParamsList.Instant.TankClasses[TankParamsList.GetTank(tanks[0]).Class].Icon;
 
 		Image[] unlockedIcons = tanksParent.GetComponentsInChildren<Image>(true);
-		int i2 = 0;
-		for (i2 = 0; i2 < tanks.Count && i2 < unlockedIcons.Length; i2++)
+		int iconIndex = 0;
+		for (iconIndex = 0; iconIndex < tanks.Count && iconIndex < unlockedIcons.Length; iconIndex++)
 		{
-			unlockedIcons[i2].sprite = TankParamsList.GetTank(tanks[i2]).Icon;
-			unlockedIcons[i2].gameObject.SetActive(true);
+			unlockedIcons[iconIndex].sprite = TankParamsList.GetTank(tanks[iconIndex]).Icon;
+			unlockedIcons[iconIndex].gameObject.SetActive(true);
 		}
 		// Child images beyond the unlocked count are hidden, so icons from a previous level never
 		// linger.
-		while (i2 < unlockedIcons.Length)
-			unlockedIcons[i2++].gameObject.SetActive(false);
+		while (iconIndex < unlockedIcons.Length)
+			unlockedIcons[iconIndex++].gameObject.SetActive(false);
 
 		active = true;
 	}

@@ -15,10 +15,6 @@ public class LevelUpWindowTechnologies : MonoBehaviour
 	private Transform iconsParent;
 	private bool active;
 
-	public LevelUpWindowTechnologies()
-	{
-	}
-
 	public bool Active { get { return active; } }
 
 	public void Init()
@@ -61,14 +57,14 @@ public class LevelUpWindowTechnologies : MonoBehaviour
 		headText.text = string.Format(Localizator.s("unlock_technology"), techClassName);
 
 		Image[] unlockedIcons = iconsParent.GetComponentsInChildren<Image>(true);
-		int i2 = 0;
-		for (i2 = 0; i2 < unlockedTechs.Count && i2 < unlockedIcons.Length; i2++)
+		int iconIndex = 0;
+		for (iconIndex = 0; iconIndex < unlockedTechs.Count && iconIndex < unlockedIcons.Length; iconIndex++)
 		{
-			unlockedIcons[i2].sprite = TechnologiesList.Instance.LevelIcons[unlockedTechs[i2]];
-			unlockedIcons[i2].gameObject.SetActive(true);
+			unlockedIcons[iconIndex].sprite = TechnologiesList.Instance.LevelIcons[unlockedTechs[iconIndex]];
+			unlockedIcons[iconIndex].gameObject.SetActive(true);
 		}
-		while (i2 < unlockedIcons.Length)
-			unlockedIcons[i2++].gameObject.SetActive(false);
+		while (iconIndex < unlockedIcons.Length)
+			unlockedIcons[iconIndex++].gameObject.SetActive(false);
 
 		active = true;
 	}
