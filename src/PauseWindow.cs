@@ -29,34 +29,34 @@ public class PauseWindow : ElementAnimator
 
 	private void Awake()
 	{
-		PauseWindow.instance = this;
+		instance = this;
 		base.Init(false);
-		this.TestObject.SetActive(false);
+		TestObject.SetActive(false);
 		// The debug panel is reached through the text's parent, so that parent must be the whole
 		// panel.
-		this.testBotParams.transform.parent.gameObject.SetActive(false);
+		testBotParams.transform.parent.gameObject.SetActive(false);
 	}
 
 	private static void CheckInstance()
 	{
-		if (PauseWindow.instance == null)
+		if (instance == null)
 		{
-			PauseWindow.GenerateWindow();
+			GenerateWindow();
 		}
 	}
 
 	private static void GenerateWindow()
 	{
-		PauseWindow.instance = UnityEngine.Object.FindObjectOfType<PauseWindow>();
-		if (PauseWindow.instance == null)
+		instance = FindObjectOfType<PauseWindow>();
+		if (instance == null)
 		{
-			PauseWindow.instance = (UnityEngine.Object.Instantiate(Resources.Load("Prefab/Game/Windows/PauseWindow") as GameObject) as GameObject).GetComponent<PauseWindow>();
+			instance = Instantiate(Resources.Load("Prefab/Game/Windows/PauseWindow") as GameObject).GetComponent<PauseWindow>();
 		}
 	}
 
 	private void OnDestroy()
 	{
-		PauseWindow.instance = null;
+		instance = null;
 	}
 
 	public static void Hide()
@@ -109,7 +109,7 @@ public class PauseWindow : ElementAnimator
 		// the pause window.
 		QualityWindow.Show(ShowWindow);
 		// Deactivated directly rather than hidden through the animator.
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public void TestLose()

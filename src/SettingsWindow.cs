@@ -1,4 +1,3 @@
-using System;
 using Google.Play.Review;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -29,8 +28,8 @@ public class SettingsWindow : MonoBehaviour
 
 	private void Awake()
 	{
-		SettingsWindow.instance = this;
-		this.TestObject.SetActive(false);
+		instance = this;
+		TestObject.SetActive(false);
 		animator = GetComponent<IElementAnimator>();
 		if (animator!=null)
 			animator.Init(false);
@@ -38,24 +37,24 @@ public class SettingsWindow : MonoBehaviour
 
 	private static void CheckInstance()
 	{
-		if (SettingsWindow.instance == null)
+		if (instance == null)
 		{
-			SettingsWindow.GenerateWindow();
+			GenerateWindow();
 		}
 	}
 
 	private static void GenerateWindow()
 	{
-		SettingsWindow.instance = UnityEngine.Object.FindObjectOfType(typeof(SettingsWindow)) as SettingsWindow;
-		if (SettingsWindow.instance == null)
+		instance = FindObjectOfType<SettingsWindow>();
+		if (instance == null)
 		{
-			SettingsWindow.instance = (UnityEngine.Object.Instantiate(Resources.Load("Prefab/Hungar/SettingsWindow") as GameObject) as GameObject).GetComponent<SettingsWindow>();
+			instance = Instantiate(Resources.Load("Prefab/Hungar/SettingsWindow") as GameObject).GetComponent<SettingsWindow>();
 		}
 	}
 
 	private void OnDestroy()
 	{
-		SettingsWindow.instance = null;
+		instance = null;
 	}
 
 	public static void Hide()
@@ -69,15 +68,15 @@ public class SettingsWindow : MonoBehaviour
 
 	public static void Show()
 	{
-		SettingsWindow.CheckInstance();
+		CheckInstance();
 		// Icons reflect only whether a level is above zero, matching the on/off toggles below.
-		SettingsWindow.instance.SoundIcon.sprite = Dordevel.SoundManager.GetSoundLevel() > 0f ? SettingsWindow.instance.SoundOn : SettingsWindow.instance.SoundOff;
-		SettingsWindow.instance.SoundIcon.color = Dordevel.SoundManager.GetSoundLevel() > 0f ? instance.ColorOn : instance.ColorOff;
-		SettingsWindow.instance.MusicIcon.sprite = Dordevel.SoundManager.GetMusicLevel() > 0f ? SettingsWindow.instance.SoundOn : SettingsWindow.instance.SoundOff;
-		SettingsWindow.instance.MusicIcon.color = Dordevel.SoundManager.GetMusicLevel() > 0f ? instance.ColorOn : instance.ColorOff;
+		instance.SoundIcon.sprite = Dordevel.SoundManager.GetSoundLevel() > 0f ? instance.SoundOn : instance.SoundOff;
+		instance.SoundIcon.color = Dordevel.SoundManager.GetSoundLevel() > 0f ? instance.ColorOn : instance.ColorOff;
+		instance.MusicIcon.sprite = Dordevel.SoundManager.GetMusicLevel() > 0f ? instance.SoundOn : instance.SoundOff;
+		instance.MusicIcon.color = Dordevel.SoundManager.GetMusicLevel() > 0f ? instance.ColorOn : instance.ColorOff;
 		// Every language other than Russian is labelled "EN".
-		SettingsWindow.instance.LangText.text = (Localizator.GetLanguage() != SystemLanguage.Russian) ? "EN" : "RU";
-		SettingsWindow.instance.VersionText.text = "Version " + Application.version;
+		instance.LangText.text = (Localizator.GetLanguage() != SystemLanguage.Russian) ? "EN" : "RU";
+		instance.VersionText.text = "Version " + Application.version;
 		if (instance.animator != null)
 			instance.animator.Show();
 		else
@@ -87,29 +86,29 @@ public class SettingsWindow : MonoBehaviour
 
 	public void Back()
 	{
-		SettingsWindow.Hide();
+		Hide();
 	}
 
 	public void Sound()
 	{
 		// Toggles between 0 and 1, so any partial level counts as on and is switched to 0.
 		Dordevel.SoundManager.SetSoundLevel((Dordevel.SoundManager.GetSoundLevel() > 0f) ? 0 : 1);
-		this.SoundIcon.sprite = ((Dordevel.SoundManager.GetSoundLevel() > 0f) ? this.SoundOn : this.SoundOff);
-		this.SoundIcon.color = (Dordevel.SoundManager.GetSoundLevel() > 0f ? this.ColorOn : this.ColorOff);
+		SoundIcon.sprite = ((Dordevel.SoundManager.GetSoundLevel() > 0f) ? SoundOn : SoundOff);
+		SoundIcon.color = (Dordevel.SoundManager.GetSoundLevel() > 0f ? ColorOn : ColorOff);
 	}
 
 	public void Music()
 	{
 		Dordevel.SoundManager.SetMusicLevel((Dordevel.SoundManager.GetMusicLevel() > 0f) ? 0 : 1);
-		this.MusicIcon.sprite = ((Dordevel.SoundManager.GetMusicLevel() > 0f) ? this.SoundOn : this.SoundOff);
-		this.MusicIcon.color = (Dordevel.SoundManager.GetMusicLevel() > 0f ? this.ColorOn : this.ColorOff);
+		MusicIcon.sprite = ((Dordevel.SoundManager.GetMusicLevel() > 0f) ? SoundOn : SoundOff);
+		MusicIcon.color = (Dordevel.SoundManager.GetMusicLevel() > 0f ? ColorOn : ColorOff);
 	}
 
 	public void Lang()
 	{
 		// Any language other than English switches to English.
 		Localizator.SwitchLanguage((Localizator.GetLanguage() == SystemLanguage.English) ? SystemLanguage.Russian : SystemLanguage.English);
-		this.LangText.text = ((Localizator.GetLanguage() != SystemLanguage.Russian) ? "EN" : "RU");
+		LangText.text = ((Localizator.GetLanguage() != SystemLanguage.Russian) ? "EN" : "RU");
 		// Saved before the scene reload so the new language persists, and the scene is reloaded so
 		// all texts pick it up.
 		StaticData.Save();
@@ -130,7 +129,7 @@ public class SettingsWindow : MonoBehaviour
 		else
 		{
 			ConnectingWindow.Show((!GameCenterManager.Autorized) ? "FAILURE" : "DONE");
-			Timer.StartTimer(1f, new Action(ConnectingWindow.Hide), true, null, 0f);
+			Timer.StartTimer(1f, ConnectingWindow.Hide, true);
 		}
 	}
 
