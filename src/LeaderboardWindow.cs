@@ -240,18 +240,18 @@ public class LeaderboardWindow : AbstractScreen
             ShowLeagueReward(0, siblingIndex++); // показать награду за повышение
             // Demotion band starts 5 from the bottom but never above index 5. With 12 players it
             // sits before index 7; with 8 players it falls to 5 and the middle band is skipped.
-            int promotionBorder = weekLeague.Count - 5;// значение продвижения, длина лиги минус 5
-            if (promotionBorder < 5)// если необходимое продвижение меньше 5
-                promotionBorder = 5; // равно 5
+            int demotionBorder = weekLeague.Count - 5;// граница понижения, длина лиги минус 5
+            if (demotionBorder < 5)// если граница понижения меньше 5
+                demotionBorder = 5; // равно 5
             for (int i = 0; i < weekLeague.Count; i++)// прохождение по данным лиги 
             {
                 // The middle band (reward index 1) goes after the top five only when the demotion
                 // band starts lower, so the two never stack.
-                if (i == 5 && promotionBorder > 5)// если равно 5 и продвижение больше 5
+                if (i == 5 && demotionBorder > 5)// если равно 5 и граница понижения больше 5
                 {
                     ShowLeagueReward(1, siblingIndex++);// показать лигу награды  
                 }
-                if (i == promotionBorder)// если равно продвижению
+                if (i == demotionBorder)// если равно границе понижения
                 {
                     ShowLeagueReward(2, siblingIndex++);// показать лигу награды 
                 }
