@@ -28,7 +28,7 @@ public class MoneyExchangeWindow : MonoBehaviour
     private CanvasGroup _canvasGroup;
     private Price _price;
     private System.Action _onBuy;
-    private System.Action _onEnoughtMoney;
+    private System.Action _onNotEnoughMoney;
 
     /// <summary>
     /// Reuses a scene instance or loads the prefab, then Init hides it and sets it transparent.
@@ -108,31 +108,31 @@ public class MoneyExchangeWindow : MonoBehaviour
         isActive = false;
     }
 
-    public static void Show(string title, string message, Price price, System.Action onBuy, System.Action onEnoughtMoney = null)
+    public static void Show(string title, string message, Price price, System.Action onBuy, System.Action onNotEnoughMoney = null)
     {
         if (instance == null)
         {
             GenerateWindow();
         }
 
-        instance.ShowWindow(title, message, price, onBuy, onEnoughtMoney);
+        instance.ShowWindow(title, message, price, onBuy, onNotEnoughMoney);
     }
 
-    public static void Show(Price price, System.Action onBuy, System.Action onEnoughtMoney = null)
+    public static void Show(Price price, System.Action onBuy, System.Action onNotEnoughMoney = null)
     {
         if (instance == null)
         {
             GenerateWindow();
         }
 
-        instance.ShowWindow(Localizator.s("no_money_message"), Localizator.s("BuyFor"), price, onBuy, onEnoughtMoney);
+        instance.ShowWindow(Localizator.s("no_money_message"), Localizator.s("BuyFor"), price, onBuy, onNotEnoughMoney);
     }
 
-    private void ShowWindow(string title, string message, Price price, System.Action onBuy, System.Action onEnoughtMoney)
+    private void ShowWindow(string title, string message, Price price, System.Action onBuy, System.Action onNotEnoughMoney)
     {
         _price = price;
         _onBuy = onBuy;
-        _onEnoughtMoney = onEnoughtMoney;
+        _onNotEnoughMoney = onNotEnoughMoney;
 
         HeadText.text = title;
         Message.text = message;
@@ -169,9 +169,9 @@ public class MoneyExchangeWindow : MonoBehaviour
         }
         else
         {
-            if (_onEnoughtMoney != null)
+            if (_onNotEnoughMoney != null)
             {
-                _onEnoughtMoney();
+                _onNotEnoughMoney();
             }
             else
             {
