@@ -54,15 +54,15 @@ public class FlagsMenu : ElementAnimator
 
 		// Window of elements centred on the current flag, clamped to the list; it needs at least
 		// as many flags as elements.
-		int div = _currentFlag - Elements.Length / 2;
-		if (div < 0)
-			div = 0;
-		else if(div + Elements.Length > _flagInfos.Length)
-			div = _flagInfos.Length - Elements.Length;
+		int firstFlag = _currentFlag - Elements.Length / 2;
+		if (firstFlag < 0)
+			firstFlag = 0;
+		else if(firstFlag + Elements.Length > _flagInfos.Length)
+			firstFlag = _flagInfos.Length - Elements.Length;
 
 		for (int i = 0; i < Elements.Length; i++)
 		{
-			int flagIndex = div + i;
+			int flagIndex = firstFlag + i;
 			Elements[i].Show(flagIndex, _flagInfos[flagIndex], new Vector2(0, -_elemSpace * flagIndex), flagIndex == _currentFlag);
 		}
 

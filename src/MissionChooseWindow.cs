@@ -141,12 +141,12 @@ public class MissionChooseWindow : Dordevel.UI.AbstractScreen
 
 		// The saved index is clamped into range; with no missions of this type, _missions[-1]
 		// would throw.
-		int active_id = _lastMission;
-		if (active_id >= _missions.Count)
-			active_id = _missions.Count - 1;
-		else if (active_id < 0)
-			active_id = 0;
-		StaticData.CurrentMission = _missions[active_id].ID;
+		int activeIndex = _lastMission;
+		if (activeIndex >= _missions.Count)
+			activeIndex = _missions.Count - 1;
+		else if (activeIndex < 0)
+			activeIndex = 0;
+		StaticData.CurrentMission = _missions[activeIndex].ID;
 
 		// Points the highlight at card 0 for players below level 3, and at card 1 at level 5 until
 		// the key is set.

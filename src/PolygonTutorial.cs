@@ -253,10 +253,10 @@ public class PolygonTutorial : TutorialController
     public static void ShowWaveAnitation(TutorialMessage message, GameObject canvasTarget, string messageText = "")
     {
         var targetRect = canvasTarget.GetComponent<RectTransform>();
-        RectTransform s = message.GetComponent<RectTransform>();
-        s.sizeDelta = targetRect.sizeDelta;
-        s.pivot = targetRect.pivot;
-        s.anchoredPosition = targetRect.anchoredPosition;
+        RectTransform messageRect = message.GetComponent<RectTransform>();
+        messageRect.sizeDelta = targetRect.sizeDelta;
+        messageRect.pivot = targetRect.pivot;
+        messageRect.anchoredPosition = targetRect.anchoredPosition;
 
         if (string.IsNullOrEmpty(messageText))
             message.Show();

@@ -206,19 +206,19 @@ public class RotateScroll : MonoBehaviour, IDragHandler
             // Elements sit BaseDistance apart around _defaultElementPosition, which moves with the
             // velocity.
             p.x += (i - _defaultElement) * BaseDistance;
-            float div = p.x - BasePosition.x;
+            float offset = p.x - BasePosition.x;
             
-            distanceList[i].Key = Mathf.Abs(div);
+            distanceList[i].Key = Mathf.Abs(offset);
 			distanceList[i].Value = i;
-            distanceList[i].SecondValue = div;
+            distanceList[i].SecondValue = offset;
 
             // Gaps shrink by DistanceKoef for each BaseDistance of offset: with 0.8, an element
             // 700 out sits at 700 * 0.64 = 448.
-            p = BasePosition + div * Mathf.Pow( DistanceKoef, Mathf.Abs(div) / BaseDistance ) * _rotateDirectionKoef;
+            p = BasePosition + offset * Mathf.Pow( DistanceKoef, Mathf.Abs(offset) / BaseDistance ) * _rotateDirectionKoef;
           	_elements[i].localPosition = p;
 
             // Scale falls the same way, so at 700 with ScaleKoef 0.8 it is 0.64.
-            float scale = Mathf.Pow( ScaleKoef, Mathf.Abs(div) / BaseDistance );
+            float scale = Mathf.Pow( ScaleKoef, Mathf.Abs(offset) / BaseDistance );
 			_elements[i].localScale = new Vector3( scale, scale, scale );
 		
 		}

@@ -197,10 +197,10 @@ public class TechnoInfo : MonoBehaviour
         {
             TimeSpan timeSpan = new TimeSpan(SynchronizedTime.Time.Ticks - StaticData.TechnologyDelivery.Value);
             // Price is computed again at click time, so it can be lower than the label shown.
-            int priceInCoins = (int)((technology.TankClass[tankClass].Levels[level].DeliverySeconds - (int)timeSpan.TotalSeconds) * arriveNowKoef + 1);
-            if (PlayerInfo.Check(PlayerInfo.Param.PremiumMoney, priceInCoins))
+            int goldCost = (int)((technology.TankClass[tankClass].Levels[level].DeliverySeconds - (int)timeSpan.TotalSeconds) * arriveNowKoef + 1);
+            if (PlayerInfo.Check(PlayerInfo.Param.PremiumMoney, goldCost))
             {
-                PlayerInfo.Add(PlayerInfo.Param.PremiumMoney, -priceInCoins);
+                PlayerInfo.Add(PlayerInfo.Param.PremiumMoney, -goldCost);
                 StaticData.Technologies[StaticData.PlayerParams.TankID][technology.ID]++;
                 StaticData.TechnologyDelivery = null;
                 StaticData.Save();

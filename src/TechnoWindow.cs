@@ -145,10 +145,10 @@ public class TechnoWindow : AbstractScreen
         TechnoInfo.Show(technology, TankParamsList.Instant.TankParams[StaticData.PlayerParams.TankID].Class);
         TankParams.Show(technology);
         // First throws if no row has this technology ID, so rows must cover every technology.
-        var currentTech = elements.First(x => x.Technology.ID == technology.ID);
-        ListElementSelect.position = currentTech.transform.position;
+        var currentElement = elements.First(x => x.Technology.ID == technology.ID);
+        ListElementSelect.position = currentElement.transform.position;
         // Parenting the highlight to the row keeps it following that row.
-        ListElementSelect.parent = currentTech.transform;
+        ListElementSelect.parent = currentElement.transform;
         RefreshWarnings();
         if (isActive)
         {
