@@ -83,7 +83,7 @@ public class LevelUpWindowRewardsField : MonoBehaviour
             {
                 moneyObject.SetActive(true);
                 moneyCount.text = levelUpReward.Money.ToString("F0") + " " + Localizator.s("coins_levelup").ToLower();
-                PlayerInfo.Add(PlayerInfo.Param.Money, (float)levelUpReward.Money);
+                PlayerInfo.Add(PlayerInfo.Param.Money, levelUpReward.Money);
 
         		properties = new Dictionary<string, object>();
         		properties.Add("type", "level");
@@ -99,7 +99,7 @@ public class LevelUpWindowRewardsField : MonoBehaviour
             {
                 crystalObject.SetActive(true);
                 crystalCount.text = levelUpReward.Crystals.ToString("F0") + " " + Localizator.s("crystals_levelup").ToLower();
-                PlayerInfo.Add(PlayerInfo.Param.PremiumMoney, (float)levelUpReward.Crystals);
+                PlayerInfo.Add(PlayerInfo.Param.PremiumMoney, levelUpReward.Crystals);
 
                 properties = new Dictionary<string, object>();
                 properties.Add("type", "level");

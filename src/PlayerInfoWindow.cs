@@ -74,13 +74,10 @@ public class PlayerInfoWindow : Dordevel.UI.AbstractScreen
 	{
 		Dordevel.UI.ScreenController.Show<PlayerNameWindow>();
 
-        Amplitude amplitude = Amplitude.Instance;
-        string eventName = "name_window_open";
-        var eventProperties = new Dictionary<string, object> { 
-                        { "from", "stats"},
-        };
         // Logs the name window opening from the stats screen as an analytics event.
-        amplitude.logEvent(eventName, eventProperties);
+        Amplitude.Instance.logEvent("name_window_open", new Dictionary<string, object> { 
+                        { "from", "stats"},
+        });
 
     }
 }

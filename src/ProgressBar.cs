@@ -34,14 +34,11 @@ public class ProgressBar : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes the target value each frame for half a second; prevFill is read but not used.
+    /// Writes the target value each frame for half a second.
     /// </summary>
     IEnumerator SetProgressBar(float amount)
     {
-        float prevFill = barImg.fillAmount;
-
-        float timeTotal = 0.5f;
-        float time = timeTotal;
+        float time = 0.5f;
         while (time > 0)
         {
             yield return null;
