@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class InfoWindow : MonoBehaviour
 {
-    private static InfoWindow _instantiate = null;
+    private static InfoWindow _instance = null;
 
     public Transform Window;
 
@@ -39,7 +39,7 @@ public class InfoWindow : MonoBehaviour
     {
         // Awake runs when the object wakes up; Hide here starts the window fading out before any
         // Show, so the canvas group is added first.
-        _instantiate = this;
+        _instance = this;
 
         if (_canvasGroup == null)
             _canvasGroup = gameObject.AddComponent<CanvasGroup>();
@@ -54,12 +54,12 @@ public class InfoWindow : MonoBehaviour
     /// </summary>
     public static void ShowGoldStatic()
     {
-        if (_instantiate == null)
+        if (_instance == null)
         {
             GenerateWindow();
         }
 
-        _instantiate.ShowGold();
+        _instance.ShowGold();
     }
 
     public void ShowGold()
@@ -81,12 +81,12 @@ public class InfoWindow : MonoBehaviour
     #region SILVER
     public static void ShowSilverStatic()
     {
-        if (_instantiate == null)
+        if (_instance == null)
         {
             GenerateWindow();
         }
 
-        _instantiate.ShowSilver();
+        _instance.ShowSilver();
     }
 
     public void ShowSilver()
@@ -108,12 +108,12 @@ public class InfoWindow : MonoBehaviour
     #region FREE_CHEST
     public static void ShowFreeChestStatic()
     {
-        if (_instantiate == null)
+        if (_instance == null)
         {
             GenerateWindow();
         }
 
-        _instantiate.ShowFreeChest();
+        _instance.ShowFreeChest();
     }
 
     public void ShowFreeChest()
@@ -133,12 +133,12 @@ public class InfoWindow : MonoBehaviour
 
     public static void ShowBattleChestStatic()
     {
-        if (_instantiate == null)
+        if (_instance == null)
         {
             GenerateWindow();
         }
 
-        _instantiate.ShowBattleChest();
+        _instance.ShowBattleChest();
     }
 
     public void ShowBattleChest()
@@ -181,21 +181,21 @@ public class InfoWindow : MonoBehaviour
     /// </summary>
     private static void GenerateWindow()
     {
-        _instantiate = FindObjectOfType<InfoWindow>();
+        _instance = FindObjectOfType<InfoWindow>();
 
-        if (_instantiate == null)
+        if (_instance == null)
         {
             GameObject prefab = Instantiate(Resources.Load("Prefab/InfoWindow") as GameObject);
-            _instantiate = prefab.GetComponentInChildren<InfoWindow>(true);
+            _instance = prefab.GetComponentInChildren<InfoWindow>(true);
         }
 
-        if (_instantiate._canvasGroup == null)
+        if (_instance._canvasGroup == null)
         {
-            _instantiate._canvasGroup = _instantiate.gameObject.AddComponent<CanvasGroup>();
+            _instance._canvasGroup = _instance.gameObject.AddComponent<CanvasGroup>();
         }
 
-        _instantiate._canvasGroup.alpha = 0;
-        _instantiate.Window.localScale = Vector3.zero;
+        _instance._canvasGroup.alpha = 0;
+        _instance.Window.localScale = Vector3.zero;
     }
 
     public void Show()
@@ -244,6 +244,6 @@ public class InfoWindow : MonoBehaviour
 
     private void OnDestroy()
     {
-        _instantiate = null;
+        _instance = null;
     }
 }

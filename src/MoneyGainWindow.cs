@@ -27,7 +27,7 @@ public class MoneyGainWindow : MonoBehaviour
 
     public bool isActive { get; private set; }
 
-    private static MoneyGainWindow _instantiate = null;
+    private static MoneyGainWindow _instance = null;
     private IElementAnimator animator;
 
     /// <summary>
@@ -35,7 +35,7 @@ public class MoneyGainWindow : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        _instantiate = this;
+        _instance = this;
 
         animator = GetComponent<IElementAnimator>();
         if (animator != null)
@@ -55,7 +55,7 @@ public class MoneyGainWindow : MonoBehaviour
     {
         GenerateWindow();
 
-        _instantiate.Show(paramType, count, onComplete, additionCounter, additionCounterStartValue, bigIconSprite);
+        _instance.Show(paramType, count, onComplete, additionCounter, additionCounterStartValue, bigIconSprite);
     }
 
     public void Show(PlayerInfo.Param paramType, int count, System.Action onComplete = null, HungarUpperIndicator additionCounter = null, int additionCounterStartValue = 0, Sprite bigIconSprite = null)
@@ -216,17 +216,17 @@ public class MoneyGainWindow : MonoBehaviour
 
     private static void GenerateWindow()
     {
-        if (_instantiate != null)
+        if (_instance != null)
         {
             return;
         }
 
-        _instantiate = FindObjectOfType<MoneyGainWindow>();
+        _instance = FindObjectOfType<MoneyGainWindow>();
 
-        if (_instantiate == null)
+        if (_instance == null)
         {
             GameObject prefab = Instantiate(Resources.Load("Prefab/MoneyGainWindow") as GameObject);
-            _instantiate = prefab.GetComponentInChildren<MoneyGainWindow>(true);
+            _instance = prefab.GetComponentInChildren<MoneyGainWindow>(true);
         }
     }
 
@@ -266,6 +266,6 @@ public class MoneyGainWindow : MonoBehaviour
 
     private void OnDestroy()
     {
-        _instantiate = null;
+        _instance = null;
     }
 }

@@ -16,23 +16,23 @@ public class MoneyMoveToAnimation : MonoBehaviour
 
 	private int _current;
 
-	private static MoneyMoveToAnimation _instantiate = null;
+	private static MoneyMoveToAnimation _instance = null;
 
 	private ListIterator<Image> _imageIterator;
 
 	private void Awake()
 	{
 		// Awake sets the instance and its iterator, so an object already in the scene works too.
-		_instantiate = this;
+		_instance = this;
 		_imageIterator = new ListIterator<Image>(Images);
 	}
 
 	public static void MoveToStatic(PlayerInfo.Param itemType, Vector3 from, Vector3 to, System.Action onComplete = null)
 	{
-		if (_instantiate == null)
+		if (_instance == null)
 			GenerateWindow();
 
-		_instantiate.MoveTo(itemType, from, to, onComplete);
+		_instance.MoveTo(itemType, from, to, onComplete);
 	}
 
 	public void MoveTo(PlayerInfo.Param itemType, Vector3 from, Vector3 to, System.Action onComplete = null)
@@ -70,15 +70,15 @@ public class MoneyMoveToAnimation : MonoBehaviour
 
 	private static void GenerateWindow()
 	{
-		_instantiate = FindObjectOfType<MoneyMoveToAnimation>();
-		if (_instantiate == null)
+		_instance = FindObjectOfType<MoneyMoveToAnimation>();
+		if (_instance == null)
 		{
 			GameObject ob = Instantiate(Resources.Load("Prefab/MoneyMoveToAnimation") as GameObject);
-			_instantiate = ob.GetComponentInChildren<MoneyMoveToAnimation>(true);
-			_instantiate._imageIterator = new ListIterator<Image>(_instantiate.Images);
-			for (int i = 0; i < _instantiate.Images.Count; i++)
-				_instantiate.Images[i].gameObject.SetActive(false);
-			_instantiate.gameObject.SetActive(true);
+			_instance = ob.GetComponentInChildren<MoneyMoveToAnimation>(true);
+			_instance._imageIterator = new ListIterator<Image>(_instance.Images);
+			for (int i = 0; i < _instance.Images.Count; i++)
+				_instance.Images[i].gameObject.SetActive(false);
+			_instance.gameObject.SetActive(true);
 		}
 	}
 
@@ -169,10 +169,10 @@ public class MoneyMoveToAnimation : MonoBehaviour
 
 	public static void ExplosionToStatic(PlayerInfo.Param itemType, int count, Vector3 from, Vector3 to, System.Action onComplete = null)
 	{
-		if (_instantiate == null)
+		if (_instance == null)
 			GenerateWindow();
 
-		_instantiate.ExplosionTo(itemType, count, from, to, onComplete);
+		_instance.ExplosionTo(itemType, count, from, to, onComplete);
 	}
 
 	public void ExplosionTo(PlayerInfo.Param itemType, int count, Vector3 from, Vector3 to, System.Action onComplete = null)
@@ -220,6 +220,6 @@ public class MoneyMoveToAnimation : MonoBehaviour
 	private void OnDestroy()
 	{
 		// Clears the static reference so the next static call finds or creates a fresh instance.
-		_instantiate = null;
+		_instance = null;
 	}
 }
